@@ -1,0 +1,9 @@
+namespace RalnoVan.DraneTo.Shared.Enums
+{
+	public enum LoginResultState
+	{
+		NotDetermined,
+		Successful,
+		Failed
+	}
+}

@@ -1,0 +1,8 @@
+namespace RalnoVan.DraneTo.Shared.Enums
+{
+    public enum RemoveHomeSiteResponseStatus
+    {
+        Ok,
+        Unauthenticated
+    }
+}

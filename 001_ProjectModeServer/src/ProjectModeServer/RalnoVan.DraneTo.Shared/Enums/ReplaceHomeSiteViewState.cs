@@ -1,0 +1,9 @@
+namespace RalnoVan.DraneTo.Shared.Enums
+{
+    public enum ReplaceHomeSiteViewState
+    {
+        ReplaceExistingHomeSite,
+        SiteLimitReached,
+        RefreshSite
+    }
+}

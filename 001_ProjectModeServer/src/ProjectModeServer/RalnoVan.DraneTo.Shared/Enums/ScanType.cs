@@ -1,0 +1,8 @@
+namespace RalnoVan.DraneTo.Shared.Enums
+{
+    public enum ScanType
+    {
+        Manual,
+        Automatic
+    }
+}

@@ -1,0 +1,7 @@
+namespace RalnoVan.DraneTo.Shared.Interfaces
+{
+    public interface IAdapterInfoProvider
+    {
+        string GetAdapterName();
+    }
+}

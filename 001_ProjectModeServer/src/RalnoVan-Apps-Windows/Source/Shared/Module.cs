@@ -1,0 +1,8 @@
+using RalnoVan.DraneTo.Shared.Constants;
+
+internal class Module
+{
+    private static void Initialize()
+    {
+    }
+}

@@ -1,0 +1,703 @@
+using System;
+using System.Collections.Generic;
+using RalnoVan.Infrastructure.Events;
+using RalnoVan.DraneTo.Cloud.Models;
+using RalnoVan.WiFi.Core.Interfaces;
+using RalnoVan.DraneTo.Cloud.Interfaces;
+using RalnoVan.Throughput.Models;
+using RalnoVan.WiFi.Core.CoreWLAN;
+using RalnoVan.DraneTo.Cloud.Listener;
+using RalnoVan.DraneTo.Cloud.Utilities;
+using RalnoVan.Throughput;
+using RalnoVan.Throughput.Interfaces;
+using System.ComponentModel.Composition;
+using RalnoVan.DraneTo.Shared.Enums;
+using RalnoVan.DraneTo.Shared.Constants;
+using RalnoVan.DraneTo.Shared.Events;
+using System.Threading;
+using System.Collections.ObjectModel;
+using RalnoVan.DraneTo.Cloud.WindowCoordinators;
+using System.Linq;
+using RalnoVan.DraneTo.Shared.Interfaces;
+using RalnoVan.DraneTo.Shared.Models;
+using System.Timers;
+using RalnoVan.WiFiAnalytics.Core.Constants;
+using RalnoVan.Networking.Interfaces;
+using RalnoVan.Networking.Models;
+using RalnoVan.Provisioning.Models;
+using RalnoVan.DraneTo.Shared.Providers;
+using RalnoVan.DraneTo.Shared.Services;
+using RalnoVan.UnilyticsLogger.Interfaces;
+using RalnoVan.DraneTo.Cloud.Commands;
+using Timer = System.Timers.Timer;
+using RalnoVan.WiFiAnalytics.Interfaces;
+using System.Runtime.CompilerServices;
+
+namespace RalnoVan.DraneTo.Shared.Services
+{
+    [Export, Export(typeof(IWiFiAuditService))]
+    public class WiFiAuditService : IWiFiAuditService
+    {
+        #region Member Variables
+        #region Constants
+        private const int DOMAINS_TO_PING = 4;
+
+        /// <summary>
+        /// Upper bound of a percentage value
+        /// </summary>
+        private const int MAX_PERCENTAGE = 100;
+
+        /// <summary>
+        /// Time to wait for the throughput test before notifying the user
+        /// </summary>
+        private const int THROUGHPUT_TIMEOUT_MS = 40000;
+        #endregion
+
+        /// <summary>
+        /// Composable service that logs unilytics based information
+        /// </summary>
+        [Import]
+        internal Lazy<IUnilyticsLogger> itsUnilyticsLogger;
+
+        /// <summary>
+        /// Application version
+        /// </summary>
+        private readonly string itsAppVer;
+
+        /// <summary>
+        /// Event aggregator to subscribe and publish events
+        /// </summary>
+        private readonly IEventAggregator itsEventAggregator = null;
+
+        /// <summary>
+        /// Session service used to track the user's session
+        /// </summary>
+        private readonly ISessionService itsSessionService = null;
+
+        /// <summary>
+        /// Service for translating Network Topology to Site Survey request format
+        /// </summary>
+        private readonly INetworkTopologyTranslationService itsNetworkTopologyTranslationService = null;
+
+        /// <summary>
+        /// Service for scanning WiFi networks.
+        /// </summary>
+        private readonly IScannerService itsWifiScannerService = null;
+
+        /// <summary>
+        /// Service for getting informationa about the current IP Addresses of interfaces
+        /// </summary>
+        private readonly IIpAddressProviderService itsIpAddressProviderService = null;
+
+        /// <summary>
+        /// Service that contains logic to determine if the WiFi card is currently doing a scan
+        /// </summary>
+        private readonly IWiFiConnectionService itsWiFiConnectionService = null;
+
+        /// <summary>
+        /// Service that contains logic to determine if the Device can ping the local gateway.
+        /// </summary>
+        private readonly IPingService itsPingService = null;
+
+        /// <summary>
+        /// Service that runs the network diagnostic tests
+        /// </summary>
+        private readonly INetworkDiagnosticTestService itsNetworkDiagnosticTestService = null;
+
+        /// <summary>
+        /// Service that will update the AuditSummary
+        /// </summary>
+        private readonly IAuditSummaryService itsAuditSummaryService = null;
+
+        /// <summary>
+        /// Service that will update the WiFiScanState manager
+        /// </summary>
+        private readonly IWiFiScanStateManagerService itsWiFiScanStateManagerService = null;
+
+        /// <summary>
+        /// Service that will schedule daily task
+        /// </summary>
+        private readonly IDailyTaskScheduler itsDailyTaskScheduler = null;
+
+        /// <summary>
+        /// ISiteMapService
+        /// </summary>
+        private readonly ISiteMapService itsSiteMapService = null;
+
+        /// <summary>
+        /// Application setting service used to determine the site type from weltenia cloud
+        /// </summary>
+        private readonly IUserAppSettingsService itsUserAppSettingsService = null;
+
+        /// <summary>
+        /// Service used to get the scan data 
+        /// </summary>
+        private readonly IScanDataBuilder itsScanDataBuilder = null;
+
+        /// <summary>
+        /// Service used to get information about the session
+        /// </summary>
+        private readonly ILanInfoService itsLanInfoService = null;
+
+        /// <summary>
+        /// Service used to get information about the ip address of devices
+        /// </summary>
+        private readonly ISiteTopologyService itsSiteTopologyService = null;
+
+        /// <summary>
+        /// represents the required bandwidth
+        /// </summary>
+        private readonly IRequiredBandwidthProvider itsRequiredBandwidthProvider = null;
+
+        /// <summary>
+        /// The state of the network speed test
+        /// </summary>
+        private SpeedTestActivityState itsSpeedTestState = SpeedTestActivityState.NONE;
+
+        /// <summary>
+        /// Event handler to perform any action based on speed test start/stop event
+        /// </summary>
+        private AuditServiceCallback itsSpeedTestStateChangedEventHandler;
+
+        /// <summary>
+        /// Event handler to perform any operation based on wifiauditservice state event
+        /// </summary>
+        private AuditServiceCallback itsAuditServiceStateChangedEventHandler;
+
+        /// <summary>
+        /// Used to cancel the audit threads when there is an abort
+        /// </summary>
+        private CancellationToken itsCancellationToken;
+
+        /// <summary>
+        /// Site details the audit is being run on
+        /// </summary>
+        private UserAppSettingSiteInfo itsSiteDetails = null;
+
+        /// <summary>
+        /// Tells whether this is a managed site or an unmanaged site
+        /// </summary>
+        private SiteType? itsSiteType = null;
+
+        /// <summary>
+        /// Stores information about the connected wifi network
+        /// </summary>
+        private WiFiConnectionDetails itsConnectionDetails = null;
+
+        /// <summary>
+        /// Access point that has highest signal strength, null if connected to LAN
+        /// </summary>
+        public IBssidDetails ItsConnectedBssid { get; private set; }
+
+        /// <summary>
+        /// True if connected to best ap available or nearest ap if multiple access point of SSID is not found,
+        /// will be false if connected to Wifi network, true if connected to LAN
+        /// </summary>
+        public bool ItsConnectedToBestAPFlag { get; private set; }
+
+        /// <summary>
+        /// True if multiple access point of connected SSID is found, otherwise false
+        /// </summary>
+        public bool ItsMultipleAccessPointFoundFlag { get; private set; }
+
+        /// <summary>
+        /// Signal quality of the connected access point
+        /// </summary>
+        public int? ItsSignalQuality { get; private set; }
+
+        /// <summary>
+        /// Gateway IP Address of wifi adapter if connected via wifi or gateway IP address of active lan interface
+        /// </summary>
+        public string ItsGatewayIpAddress { get; private set; }
+
+        /// <summary>
+        /// Public WAN IP Address
+        /// </summary>
+        public string ItsPublicIpAddress { get; private set; }
+
+        /// <summary>
+        /// Gateway Status
+        /// </summary>
+        public SiteStatus ItsGatewayStatus { get; private set; }
+
+        /// <summary>
+        /// List for Gateway and InternetB detected along with its status
+        /// </summary>
+        public ObservableCollection<SiteStatus> ItsSiteStatusCollection { get; private set; }
+       
+        /// <summary>
+        /// A collection of list of snapshots from the site survey helper
+        /// </summary>
+        private List<RoomSnapshot> itsSnapshots;
+
+        /// <summary>
+        /// Received signal strength of the connected network
+        /// </summary>
+        private int? itsConnectedNetworkRssi;
+
+        /// <summary>
+        /// Upload speed of the last speed test
+        /// </summary>
+        private double itsUploadSpeed;
+
+        /// <summary>
+        /// Download speed of the last speed test
+        /// </summary>
+        private double itsDownloadSpeed;
+
+        /// <summary>
+        /// Last site visit url retrieved from the cloud
+        /// </summary>
+        private string itsSiteVisitUrl;
+
+        /// <summary>
+        /// SSID of the connected network
+        /// </summary>
+        private string itsConnectedSsid;
+
+        /// <summary>
+        /// MAC address of the gateway
+        /// </summary>
+        private IMacAddress itsGatewayMacAddress;
+
+        /// <summary>
+        /// MAC address of the connected BSSID
+        /// </summary>
+        private IMacAddress itsConnectedBssidMacAddress;
+
+        /// <summary>
+        /// True if there is an active connection (LAN/WiFi)
+        /// </summary>
+        private bool itsHasActiveConnectionFlag;
+
+        /// <summary>
+        /// Connected access point
+        /// </summary>
+        private IBssidDetails itsConnectedBssid;
+
+        /// <summary>
+        /// True if connected to the best access point
+        /// </summary>
+        private bool itsConnectedToBestAPFlag;
+
+        /// <summary>
+        /// True if multiple access points of the connected SSID were found
+        /// </summary>
+        private bool itsMultipleAccessPointFoundFlag;
+
+        /// <summary>
+        /// Signal quality of the connected access point
+        /// </summary>
+        private int? itsSignalQuality;
+
+        /// <summary>
+        /// Gateway IP address
+        /// </summary>
+        private string itsGatewayIpAddress;
+
+        /// <summary>
+        /// Public WAN IP address
+        /// </summary>
+        private string itsPublicIpAddress;
+
+        /// <summary>
+        /// Local IP address
+        /// </summary>
+        private string itsLocalIpAddress;
+
+        /// <summary>
+        /// Gateway status
+        /// </summary>
+        private SiteStatus itsGatewayStatus;
+
+        /// <summary>
+        /// Gateway and internet statuses
+        /// </summary>
+        private ObservableCollection<SiteStatus> itsSiteStatusCollection;
+
+        /// <summary>
+        /// Local gateway ping result
+        /// </summary>
+        private PingResult itsLocalGatewayTest;
+
+        /// <summary>
+        /// Ping results of the external domains
+        /// </summary>
+        private List<PingResult> itsPingedDomains;
+
+        /// <summary>
+        /// True if running local diagnostics
+        /// </summary>
+        private bool itsIsLocalTestFlag;
+
+        /// <summary>
+        /// True once a scan has been started
+        /// </summary>
+        private bool itsScanStartedFlag;
+
+        /// <summary>
+        /// Last time an audit was completed
+        /// </summary>
+        private DateTime itsLastAuditDateTime;
+
+        /// <summary>
+        /// True if the app has been provisioned by a subscriber
+        /// </summary>
+        private bool itsIsWelteniaSubscriberFlag;
+
+        /// <summary>
+        /// Number of times the local gateway was pinged
+        /// </summary>
+        public PingResult ItsLocalGatewayTest { get; set; }
+
+        /// <summary>
+        /// Ping result of the external internet domains that is pinged
+        /// </summary>
+        public List<PingResult> ItsPingedDomains { get; set; }
+
+        /// <summary>
+        /// Shows banner notification if throughput test takes too long
+        /// </summary>
+        private Timer itsThroughputTimeoutTimer;
+
+        /// <summary>
+        /// Maximum time to wait before the second diags start if the local RootAgent isn't available.
+        /// 100 seconds.
+        /// </summary>
+        private const int MAX_WAIT_TO_DIAGS_SEC = 100;
+
+        /// <summary>
+        /// Maximum time to wait for the local gateway test
+        /// </summary>
+        private const int MAX_WAIT_FOR_LOCAL_GATEWAY_SEC = 100;
+
+        /// <summary>
+        /// Maximum amount of time to wait for the LAN Throughput test to complete before falling back to Wan
+        /// </summary>
+        private const int MAX_WAIT_FOR_LAN_THROUGHPUT_TO_RUN_SEC = 30;
+
+        /// <summary>
+        /// SSID of the network the adapter is connected to.
+        /// </summary>
+        public string ItsConnectedSsid { get; internal set; }
+
+        /// <summary>
+        /// Physical MAC address of the gateway Wi-Fi router. 
+        /// </summary>
+        public IMacAddress ItsGatewayMacAddress { get; internal set; }
+
+        /// <summary>
+        /// MAC of the BSSID the adapter is connected to or the 
+        /// BSSID of the gateway router if connected over Ethernet
+        /// </summary>
+        public IMacAddress ItsConnectedBssidMacAddress { get; internal set; }
+
+        /// <summary>
+        /// IP address of local interface that the socket is connected to. 
+        /// This is [0.0.0.0] when there is no connection.
+        /// </summary>
+        public string ItsLocalIpAddress { get; set; }
+
+        /// <summary>
+        /// True if there is bonclad(active) connection(LAN/WiFi), otherwise false
+        /// </summary>
+        public bool ItsHasActiveConnectionFlag { get; set; }
+        #endregion
+
+        #region Update Mdz : Start
+        /// <summary>
+        /// True once a scan has been started
+        /// </summary>
+        public bool ItsScanStartedFlag { get; internal set; }
+
+        /// <summary>
+        /// Last time an audit was completed
+        /// </summary>
+        public DateTime ItsLastAuditDateTime { get; internal set; }
+
+        /// <summary>
+        /// Gets its site type - managed or unmanaged
+        /// </summary>
+        public SiteType? ItsSiteType { get; internal set; }
+
+        /// <summary>
+        /// List of snapshot of all the rooms of a connected site
+        /// </summary>
+        public List<RoomSnapshot> ItsSnapshots
+        {
+            get
+            {
+                return itsSnapshots;
+            }
+            private set
+            {
+                itsSnapshots = value;
+            }
+        }
+
+        /// <summary>
+        /// Name of the connected site
+        /// </summary>
+        public string ItsSiteName { get; }
+
+        /// <summary>
+        /// Id of the connected site
+        /// </summary>
+        public long? ItsSiteId { get; }
+
+        /// <summary>
+        /// Site Rooms
+        /// </summary>
+        public List<Room> ItsSiteRooms { get; }
+
+        /// <summary>
+        /// Number of network activities scheduled on a site
+        /// </summary>
+        public UserNetworkActivities ItsUserNetworkActivities { get; }
+
+        /// <summary>
+        /// Connected network Received Signal Strength Index (RSSI)
+        /// </summary>
+        public int? ItsConnectedNetworkRssi { get; set; }
+
+        /// <summary>
+        /// Upload speed of the last speed test
+        /// </summary>
+        public double ItsUploadSpeed { get; set; }
+
+        /// <summary>
+        /// Download speed of the last speed test
+        /// </summary>
+        public double ItsDownloadSpeed { get; set; }
+
+        /// <summary>
+        /// Holds the last site visit url retrived from the cloud
+        /// </summary>
+        public string ItsSiteVisitUrl { get; private set; }
+
+        /// <summary>
+        /// Required bandwidth value
+        /// </summary>
+        public Bandwidth ItsBestBandwidth { get; }
+
+        /// <summary>
+        /// Holds the connected site details
+        /// </summary>
+        public UserAppSettingSiteInfo ItsConnectedSite { get; set; }
+
+        /// <summary>
+        /// Determines whether the app has been provisioned by a Weltenia Subscriber
+        /// </summary>
+        public bool ItsIsWelteniaSubscriberFlag { get; set; }
+
+        /// <summary>
+        /// Property holds the current WiFi connection status whether its in connected state or in not connected state
+        /// </summary>
+        public bool ItsConnectedToWiFiFlag { get; }
+
+        /// <summary>
+        /// True if running local diagnostics
+        /// </summary>
+        public bool ItsIsLocalTestFlag { get; set; }
+        #endregion
+    }
+}
+namespace RalnoVan.DraneTo.Shared.Services
+{
+    [Export, Export(typeof(IWiFiConnectionService))]
+    public class WiFiConnectionService : IWiFiConnectionService
+    {
+        #region Update Mdz
+
+        #region Constants
+        const int WEAK_SIGNAL_QUALITY = 65;
+        const int STRONG_SIGNAL_QUALITY = 80;
+        #endregion
+        #endregion
+
+        #region Update_MDz : Start
+        #region Properties and variables
+        /// <summary>
+        /// Event aggregator to publish and subscribe the events
+        /// </summary>
+        private readonly IEventAggregator itsEventAggregator = null;
+
+        /// <summary>
+        /// Stores the connected wifi network details gathered through wifi scanner
+        /// </summary>
+        private IBssidDetails itsConnectedBssid = null;
+
+        //State of Wi-Fi
+        private bool itsConnectedToWiFiFlag = false;
+
+        /// <summary>
+        /// True if there is an active connection
+        /// </summary>
+        private bool itsHasActiveConnectionFlag = false;
+
+        /// <summary>
+        /// Minimum value of transmit Rate of connected access point
+        /// </summary>
+        private double? itsTxRate = null;
+
+        /// <summary>
+        /// Minimum value of receiving Rate of connected access point
+        /// </summary>
+        private double? itsRxRate = null;
+
+        /// <summary>
+        /// Maximum value of connected Rate of connected access point
+        /// </summary>
+        private double? itsConnectedRate = null;
+
+        /// <summary>
+        /// Received Signal strength (RSSI) of the connected access point
+        /// </summary>
+        private int? itsRssi = null;
+        /// <summary>
+        /// SSID of the network the adapter is connected to.
+        /// </summary>
+        private string itsSsid = null;
+
+        /// <summary>
+        /// Physical MAC address of the Wi-Fi router
+        /// </summary>
+        private IMacAddress itsMacAddress;
+
+        /// <summary>
+        /// Is the SpeedBoost gateway detected on the current network adapater
+        /// </summary>
+        private bool itsIsSpeedBoostFlag;
+
+        /// <summary>
+        /// True if the adapter can use 5 GHz while connected in the 2.4 GHz band
+        /// </summary>
+        private bool its5GhzCapableIn24BandFlag;
+
+        /// <summary>
+        /// True while the adapter is disconnected
+        /// </summary>
+        private bool itsDisconnectedFlag;
+
+        /// <summary>
+        /// Gets or sets the connected bssid.
+        /// </summary>
+        /// <value>
+        /// The connected bssid.
+        /// </value>
+        public IBssidDetails ItsConnectedBssid { get; set; }
+
+        /// <summary>
+        /// Gets or sets the previous bssid.
+        /// </summary>
+        /// <value>
+        /// The previous bssid.
+        /// </value>
+        public IBssidDetails ItsPreviousBssid { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether [5 ghz capable in24 band flag].
+        /// </summary>
+        /// <value>
+        /// The supports50ghz.
+        /// </value>
+        public bool Its5GhzCapableIn24BandFlag { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the adapter is connected to a Wi-Fi network.
+        /// </summary>
+        public bool ItsConnectedToWiFiFlag { get; set; }
+
+        /// <summary>
+        /// Gets or sets the minimum value of transmit Rate of connected access point
+        /// </summary>
+        /// <value>
+        /// The transmit rate.
+        /// </value>
+        public double? ItsTxRate { get; set; }
+
+        /// <summary>
+        /// Gets or sets the minimum value of receiving Rate of connected access point
+        /// </summary>
+        /// <value>
+        /// The receiving rate.
+        /// </value>
+        public double? ItsRxRate { get; set; }
+
+        /// <summary>
+        /// Gets or sets the maximum value of connected Rate of connected access point
+        /// </summary>
+        /// <value>
+        /// The connected rate.
+        /// </value>
+        public double? ItsConnectedRate { get; set; }
+
+        /// <summary>
+        /// Gets or sets the SSID of the network the adapter is connected to.
+        /// </summary>
+        /// <value>
+        /// The ssid.
+        /// </value>
+        public string ItsSsid { get; set; }
+
+        /// <summary>
+        /// Gets or sets the composed mac address of connected access point
+        /// </summary>
+        /// <value>
+        /// The connected mac address.
+        /// </value>
+        public IMacAddress ItsConnectedMacAddress { get; set; }
+
+        /// <summary>
+        /// Gets or sets the connected frequency of connected access point
+        /// </summary>
+        /// <value>
+        /// The connected frequency.
+        /// </value>
+
+        public string ItsConnectedBand { get; set; }
+
+        /// <summary>
+        /// Gets or sets the received signal quality of the connected access point
+        /// </summary>
+        /// <value>
+        /// The signal quality.
+        /// </value>
+        public int? ItsSignalQuality { get; set; }
+
+        /// <summary>
+        /// Saves the WiFi connection details captured
+        /// </summary>
+        private WiFiConnectionDetails itsPrevConnectionDetails;
+
+        /// <summary>
+        /// Previously connected access point
+        /// </summary>
+        private IBssidDetails itsPreviousBssid;
+
+        /// <summary>
+        /// Band of the connected access point
+        /// </summary>
+        private string itsConnectedBand;
+
+        /// <summary>
+        /// Provides access to Wi-Fi link layer rate
+        /// </summary>
+        [Import(AllowDefault = true)]
+        private IWiFiLinkSpeedProvider itsWiFiLinkSpeedProvider;
+
+        /// <summary>
+        /// Provides the collections required for managing the Wi-Fi collection
+        /// </summary>
+        [Import]
+        private IWiFiCollections itsWiFiCollections;
+
+        /// <summary>
+        /// Composable service that logs unilytics based information
+        /// </summary>
+        [Import]
+        private IUnilyticsLogger itsUnilyticsLogger;
+        #endregion
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using AppKit;
+
+static class Program
+{
+    static void Main(string[] args)
+    {
+        NSApplication.Init();
+
+        NSApplication.Main(args);
+    }
+}
