@@ -1,6 +1,7 @@
 namespace RalnoVan.DraneTo.Shared.Models {
 using RalnoVan.DraneTo.Cloud.Models;
 using System;
+using System.Net.NetworkInformation;
     
     public class InterfaceStats
     {

@@ -1,6 +1,4 @@
 using RalnoVan.Infrastructure.Events;
-using RalnoVan.DraneTo.Shared.Constants;
-using RalnoVan.DraneTo.Shared.Utilities;
 
 namespace RalnoVan.DraneTo.Shared.Events
 {

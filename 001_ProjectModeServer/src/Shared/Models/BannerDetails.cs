@@ -1,4 +1,3 @@
-using RalnoVan.DraneTo.Shared.Constants;
 
 namespace RalnoVan.DraneTo.Shared.Models
 {

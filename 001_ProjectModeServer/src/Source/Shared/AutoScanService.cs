@@ -4,14 +4,11 @@ using System.Timers;
 using RalnoVan.Infrastructure.Events;
 using RalnoVan.DraneTo.Cloud.Interfaces;
 using RalnoVan.DraneTo.Cloud.Models;
-using RalnoVan.DraneTo.Cloud.Utilities;
-using RalnoVan.DraneTo.Shared.Constants;
 using RalnoVan.DraneTo.Shared.Enums;
 using RalnoVan.DraneTo.Shared.Events;
 using RalnoVan.DraneTo.Shared.Interfaces;
 using RalnoVan.DraneTo.Shared.Models;
 using RalnoVan.DraneTo.Shared.Services;
-using RalnoVan.DraneTo.Shared.Utilities;
 using RalnoVan.UnilyticsLogger.Interfaces;
 
 namespace RalnoVan.DraneTo.Shared

@@ -1,5 +1,4 @@
 using RalnoVan.Infrastructure.Events;
-using RalnoVan.WiFi.Core.CoreWLAN;
 using RalnoVan.WiFi.Core.Interfaces;
 using RalnoVan.DraneTo.Shared.Events;
 using RalnoVan.DraneTo.Shared.Interfaces;

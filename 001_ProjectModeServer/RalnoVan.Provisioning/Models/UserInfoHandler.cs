@@ -1,0 +1,9 @@
+namespace RalnoVan.Provisioning.Models
+{
+    /// <summary>
+    /// Holds the signed-in user
+    /// </summary>
+    public class UserInfoHandler
+    {
+    }
+}

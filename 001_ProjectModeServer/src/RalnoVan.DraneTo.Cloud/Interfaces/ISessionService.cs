@@ -1,0 +1,9 @@
+namespace RalnoVan.DraneTo.Cloud.Interfaces
+{
+    /// <summary>
+    /// Tracks the user's session
+    /// </summary>
+    public interface ISessionService
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace RalnoVan.Networking.Interfaces
+{
+    /// <summary>
+    /// Tells what is known of the connected LAN
+    /// </summary>
+    public interface ILanInfoService
+    {
+    }
+}

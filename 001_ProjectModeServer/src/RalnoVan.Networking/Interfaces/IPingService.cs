@@ -1,0 +1,9 @@
+namespace RalnoVan.Networking.Interfaces
+{
+    /// <summary>
+    /// Pings an address
+    /// </summary>
+    public interface IPingService
+    {
+    }
+}

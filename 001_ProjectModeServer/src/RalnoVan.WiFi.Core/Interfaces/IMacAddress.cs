@@ -1,0 +1,9 @@
+namespace RalnoVan.WiFi.Core.Interfaces
+{
+    /// <summary>
+    /// A hardware (MAC) address
+    /// </summary>
+    public interface IMacAddress
+    {
+    }
+}

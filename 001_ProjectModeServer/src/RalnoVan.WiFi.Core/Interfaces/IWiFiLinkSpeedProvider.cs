@@ -1,0 +1,9 @@
+namespace RalnoVan.WiFi.Core.Interfaces
+{
+    /// <summary>
+    /// Tells the link rate of the Wi-Fi connection
+    /// </summary>
+    public interface IWiFiLinkSpeedProvider
+    {
+    }
+}

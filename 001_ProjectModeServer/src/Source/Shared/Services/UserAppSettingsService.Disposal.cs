@@ -1,0 +1,10 @@
+namespace RalnoVan.DraneTo.Shared.Services
+{
+    public partial class UserAppSettingsService
+    {
+        public void Dispose()
+        {
+            itsGetAppSettingsTimer?.Dispose();
+        }
+    }
+}
