@@ -15,6 +15,11 @@ namespace RalnoVan.DraneTo.Shared.Models {
         private double? itsTxRateMax;
         private double? itsRxRateMax;
 
+        public WiFiConnectionDetails(IBssidDetails bssid)
+        {
+            ItsBssid = bssid;
+        }
+
         #region Auto-Generated Properties
 
         public bool ItsIsConnectedFlag { get; set; }
@@ -38,5 +43,14 @@ namespace RalnoVan.DraneTo.Shared.Models {
         public double? ItsRxRate { get; set; }
 
         #endregion Auto-Generated Properties
+
+        /// <summary>
+        /// True if the other details describe the same connection with the same readings
+        /// </summary>
+        public bool HasSameValues(WiFiConnectionDetails other)
+        {
+            return ItsIsConnectedFlag == other.ItsIsConnectedFlag && ItsSsid == other.ItsSsid && Equals(ItsBssid?.ItsBssid, other.ItsBssid?.ItsBssid)
+                && ItsChannel == other.ItsChannel && ItsSignalQuality == other.ItsSignalQuality && ItsTxRate == other.ItsTxRate;
+        }
     }
 }

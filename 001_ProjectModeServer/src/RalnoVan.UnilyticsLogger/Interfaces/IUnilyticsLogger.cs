@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
 namespace RalnoVan.UnilyticsLogger.Interfaces
 {
     /// <summary>
@@ -5,5 +8,7 @@ namespace RalnoVan.UnilyticsLogger.Interfaces
     /// </summary>
     public interface IUnilyticsLogger
     {
+        Task LogAsync(string eventLabel, Dictionary<string, string> generalInfo = null,
+            Dictionary<string, string> extendedAttributes = null, Dictionary<string, string> offeringTermInfo = null);
     }
 }

@@ -1,3 +1,5 @@
+using RalnoVan.WiFi.Core.Models;
+
 namespace RalnoVan.WiFi.Core.Interfaces
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace RalnoVan.WiFi.Core.Interfaces
     /// </summary>
     public interface IBssidDetails
     {
+        string ItsSsid { get; }
+
+        IMacAddress ItsBssid { get; }
+
+        int ItsRssi { get; }
+
+        uint ItsChannel { get; }
+
+        SecurityInfo ItsSecurityInfo { get; }
     }
 }

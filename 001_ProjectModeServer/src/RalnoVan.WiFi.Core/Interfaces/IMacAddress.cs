@@ -5,5 +5,6 @@ namespace RalnoVan.WiFi.Core.Interfaces
     /// </summary>
     public interface IMacAddress
     {
+        ulong ItsUlongValue { get; }
     }
 }

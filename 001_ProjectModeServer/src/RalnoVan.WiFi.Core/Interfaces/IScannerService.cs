@@ -5,5 +5,6 @@ namespace RalnoVan.WiFi.Core.Interfaces
     /// </summary>
     public interface IScannerService
     {
+        void ScanAllChannels();
     }
 }

@@ -5,5 +5,9 @@ namespace RalnoVan.WiFi.Core.Interfaces
     /// </summary>
     public interface IWiFiLinkSpeedProvider
     {
+        /// <summary>
+        /// Transmit rate in Mbps, null when not connected
+        /// </summary>
+        double? GetTransmitRate();
     }
 }

@@ -1,3 +1,5 @@
+using RalnoVan.WiFi.Core.Interfaces;
+
 namespace RalnoVan.DraneTo.Shared.Interfaces
 {
     /// <summary>
@@ -5,5 +7,16 @@ namespace RalnoVan.DraneTo.Shared.Interfaces
     /// </summary>
     public interface IWiFiConnectionService
     {
+        IBssidDetails ItsConnectedBssid { get; }
+
+        bool ItsConnectedToWiFiFlag { get; }
+
+        string ItsSsid { get; }
+
+        double? ItsTxRate { get; }
+
+        int? ItsSignalQuality { get; }
+
+        string ItsConnectedBand { get; }
     }
 }

@@ -23,6 +23,7 @@ using RalnoVan.DraneTo.Shared.Services;
 using RalnoVan.UnilyticsLogger.Interfaces;
 using Timer = System.Timers.Timer;
 using RalnoVan.WiFiAnalytics.Interfaces;
+using RalnoVan.WiFiAnalytics.Events;
 using System.Runtime.CompilerServices;
 
 namespace RalnoVan.DraneTo.Shared.Services
@@ -504,6 +505,7 @@ namespace RalnoVan.DraneTo.Shared.Services
         #region Constants
         const int WEAK_SIGNAL_QUALITY = 65;
         const int STRONG_SIGNAL_QUALITY = 80;
+        const int MAX_SIGNAL_QUALITY = 100;
         #endregion
         #endregion
 
@@ -690,6 +692,78 @@ namespace RalnoVan.DraneTo.Shared.Services
         [Import]
         private IUnilyticsLogger itsUnilyticsLogger;
         #endregion
+        #endregion
+
+        #region Methods
+        [ImportingConstructor]
+        public WiFiConnectionService(IEventAggregator eventAggregator)
+        {
+            itsEventAggregator = eventAggregator;
+            itsEventAggregator.GetEvent<WiFiScanCompletedEvent>().Subscribe(_ => UpdateConnection());
+        }
+
+        /// <summary>
+        /// Reads the connected access point of the last scan, keeps the properties current and
+        /// announces the details when they change
+        /// </summary>
+        private void UpdateConnection()
+        {
+            IBssidDetails connectedBssid = itsWiFiCollections?.ItsConnectedBssid;
+            bool wasConnected = ItsConnectedToWiFiFlag;
+            string previousSsid = ItsSsid;
+
+            if (!Equals(connectedBssid?.ItsBssid, ItsConnectedBssid?.ItsBssid))
+            {
+                ItsPreviousBssid = ItsConnectedBssid;
+            }
+            ItsConnectedBssid = connectedBssid;
+            ItsConnectedToWiFiFlag = connectedBssid != null;
+            ItsSsid = connectedBssid?.ItsSsid;
+            ItsConnectedMacAddress = connectedBssid?.ItsBssid;
+            ItsTxRate = connectedBssid == null ? null : itsWiFiLinkSpeedProvider?.GetTransmitRate();
+            ItsRxRate = ItsTxRate;
+            ItsConnectedRate = ItsTxRate;
+            ItsSignalQuality = connectedBssid == null ? (int?)null : GetSignalQuality(connectedBssid.ItsRssi);
+            ItsConnectedBand = connectedBssid == null ? null : GetBand(connectedBssid.ItsChannel);
+
+            var details = new WiFiConnectionDetails(connectedBssid)
+            {
+                ItsIsConnectedFlag = ItsConnectedToWiFiFlag,
+                ItsSsid = ItsSsid,
+                ItsAccessPointName = connectedBssid?.ToString(),
+                ItsChannel = connectedBssid?.ItsChannel ?? 0,
+                ItsConnectedRate = ItsConnectedRate,
+                ItsSignalQuality = ItsSignalQuality,
+                ItsTxRate = ItsTxRate,
+                ItsRxRate = ItsRxRate
+            };
+
+            if (itsPrevConnectionDetails == null || !details.HasSameValues(itsPrevConnectionDetails))
+            {
+                itsPrevConnectionDetails = details;
+                itsEventAggregator.GetEvent<WiFiConnectionDetailsEvent>().Publish(details);
+            }
+            if (wasConnected != ItsConnectedToWiFiFlag || previousSsid != ItsSsid)
+            {
+                itsEventAggregator.GetEvent<WiFiConnectionChangedEvent>().Publish(ItsConnectedToWiFiFlag);
+            }
+        }
+
+        /// <summary>
+        /// Signal quality in percent from the RSSI: -100 dBm or less is 0, -50 dBm or more is 100
+        /// </summary>
+        public static int GetSignalQuality(int rssi)
+        {
+            return Math.Max(0, Math.Min(MAX_SIGNAL_QUALITY, 2 * (rssi + 100)));
+        }
+
+        /// <summary>
+        /// The band of a Wi-Fi channel: channels 1 to 14 are 2.4 GHz, the higher ones 5 GHz
+        /// </summary>
+        public static string GetBand(uint channel)
+        {
+            return channel == 0 ? null : channel <= 14 ? "2.4 GHz" : "5 GHz";
+        }
         #endregion
     }
 }

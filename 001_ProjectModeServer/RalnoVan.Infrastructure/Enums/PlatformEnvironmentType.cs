@@ -1,0 +1,11 @@
+namespace RalnoVan.Infrastructure.Enums
+{
+    /// <summary>
+    /// The platform a part is made for
+    /// </summary>
+    public enum PlatformEnvironmentType
+    {
+        Windows,
+        Unix
+    }
+}

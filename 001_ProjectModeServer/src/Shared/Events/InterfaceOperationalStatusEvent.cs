@@ -1,0 +1,11 @@
+using RalnoVan.Infrastructure.Events;
+
+namespace RalnoVan.DraneTo.Shared.Events
+{
+    /// <summary>
+    /// Published with whether a network path is available
+    /// </summary>
+    public class InterfaceOperationalStatusEvent : BaseEvent<bool>
+    {
+    }
+}
