@@ -1,9 +1,9 @@
 using System.ComponentModel.Composition;
-using CoreFoundation;
 using Foundation;
 using RalnoVan.Infrastructure.Events;
-using RalnoVan.Networking;
+using RalnoVan.DraneTo.Shared.Events;
 using Network;
+using ExportAttribute = System.ComponentModel.Composition.ExportAttribute;
 
 namespace RalnoVan.WiFiScanner.Mac.Services
 {
@@ -12,5 +12,18 @@ namespace RalnoVan.WiFiScanner.Mac.Services
     {
         readonly IEventAggregator _eventAggregator;
         NWPathMonitor pathMonitor;
+
+        /// <summary>
+        /// Starts watching the network path and publishes whether it is available
+        /// </summary>
+        [ImportingConstructor]
+        public NWInterfaceInfoProvider(IEventAggregator eventAggregator)
+        {
+            _eventAggregator = eventAggregator;
+            pathMonitor = new NWPathMonitor();
+            pathMonitor.SetUpdatedSnapshotHandler(path =>
+                _eventAggregator.GetEvent<InterfaceOperationalStatusEvent>().Publish(path.Status == NWPathStatus.Satisfied));
+            pathMonitor.Start();
+        }
     }
 }

@@ -1,6 +1,4 @@
 using System.ComponentModel.Composition;
-using RalnoVan.Networking;
-using RalnoVan.Networking.Mac;
 using RalnoVan.DraneTo.Shared.Interfaces;
 
 namespace RalnoVan.WiFiScanner.Mac.Services
@@ -9,5 +7,16 @@ namespace RalnoVan.WiFiScanner.Mac.Services
     public class WiFiAdapterInfoProvider : IAdapterInfoProvider
     {
         readonly NetworkAdaptersProvider _networkAdaptersProvider;
+
+        [ImportingConstructor]
+        public WiFiAdapterInfoProvider(NetworkAdaptersProvider networkAdaptersProvider)
+        {
+            _networkAdaptersProvider = networkAdaptersProvider;
+        }
+
+        public string GetAdapterName()
+        {
+            return _networkAdaptersProvider.GetSelectedInterface()?.InterfaceName;
+        }
     }
 }

@@ -1,10 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Text.RegularExpressions;
-using Foundation;
-using RalnoVan.WiFi.Core;
 using RalnoVan.WiFi.Core.Interfaces;
-using RalnoVan.WiFi.Core.Models;
-using SystemConfiguration;
 
 namespace RalnoVan.WiFiScanner.Mac.Services
 {
@@ -13,5 +9,14 @@ namespace RalnoVan.WiFiScanner.Mac.Services
 	public class WiFiLinkSpeedProvider : IWiFiLinkSpeedProvider
 	{
 		Regex _regEx;
+
+		/// <summary>
+		/// Transmit rate of the Wi-Fi interface in Mbps, null when not connected
+		/// </summary>
+		public double? GetTransmitRate()
+		{
+			global::CoreWlan.CWInterface wiFiInterface = global::CoreWlan.CWWiFiClient.SharedWiFiClient.MainInterface;
+			return wiFiInterface?.Ssid == null ? (double?)null : wiFiInterface.TransmitRate;
+		}
 	}
 }

@@ -1,0 +1,32 @@
+// Stand-in for macOS Foundation NSDictionary and NSArray (Xamarin.Mac binding): only what DraneTo calls.
+using System.Collections.Generic;
+
+namespace Foundation
+{
+    public class NSDictionary : NSObject
+    {
+        internal readonly Dictionary<NSObject, NSObject> Entries = new Dictionary<NSObject, NSObject>();
+
+        public NSDictionary()
+        {
+        }
+
+        public NSObject ObjectForKey(NSObject key) => key != null && Entries.TryGetValue(key, out var value) ? value : null;
+
+        public override NSObject ValueForKey(NSString key) => ObjectForKey(key);
+
+        internal override object GetValueForKey(string key) => ObjectForKey(new NSString(key));
+    }
+
+    public class NSArray : NSObject
+    {
+        internal readonly NSObject[] Items;
+
+        internal NSArray(NSObject[] items)
+        {
+            Items = items;
+        }
+
+        public nuint Count => (nuint)Items.Length;
+    }
+}
