@@ -42,7 +42,7 @@ namespace AppKit
             Name = name;
         }
 
-        public string Name { get; }
+        internal string Name { get; }
 
         /// <summary>An image of the app's asset catalog, by name (nothing is loaded).</summary>
         public static NSImage ImageNamed(string name) => new NSImage(name);

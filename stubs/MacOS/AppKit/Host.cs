@@ -24,6 +24,7 @@ namespace AppKit
     {
         const int IdleMilliseconds = 200;
         const double AsyncWaitSeconds = 30;
+        const double BusyQueueWaitSeconds = 10;
 
         static readonly ConcurrentQueue<string> Commands = new ConcurrentQueue<string>();
         static volatile bool inputEnded;
@@ -68,7 +69,7 @@ namespace AppKit
             }
 
             var application = NSApplication.SharedApplication;
-            var notification = new NSNotification("NSApplicationWillTerminateNotification", application);
+            var notification = new NSNotification("NSApplicationWillTerminateNotification");
             if (application.Delegate != null)
             {
                 InterfaceBuilder.Lifecycle(application.Delegate, "WillTerminate", () => application.Delegate.WillTerminate(notification));
@@ -77,9 +78,20 @@ namespace AppKit
             Console.Out.Flush();
         }
 
-        /// <summary>As on macOS, the process ends with the app (a few seconds' grace for threads still running).</summary>
+        /// <summary>
+        /// As on macOS, the process ends with the app: threads still running get a few seconds' grace.
+        /// Only when Main was called from the program's own entry point (not from a test host).
+        /// </summary>
         static void EndProcessSoon()
         {
+            var entryPoint = Assembly.GetEntryAssembly()?.EntryPoint;
+            var calledFromEntryPoint = entryPoint != null &&
+                new System.Diagnostics.StackTrace().GetFrames().Any(frame => frame.GetMethod() == entryPoint);
+            if (!calledFromEntryPoint)
+            {
+                return;
+            }
+
             new Thread(() =>
             {
                 Thread.Sleep(3000);
@@ -118,7 +130,7 @@ namespace AppKit
                 application.Delegate = MakeDelegateFromEntryAssembly();
             }
 
-            var willFinish = new NSNotification("NSApplicationWillFinishLaunchingNotification", application);
+            var willFinish = new NSNotification("NSApplicationWillFinishLaunchingNotification");
             if (application.Delegate != null)
             {
                 InterfaceBuilder.Lifecycle(application.Delegate, "WillFinishLaunching", () => application.Delegate.WillFinishLaunching(willFinish));
@@ -143,7 +155,7 @@ namespace AppKit
                 });
             }
 
-            var didFinish = new NSNotification("NSApplicationDidFinishLaunchingNotification", application);
+            var didFinish = new NSNotification("NSApplicationDidFinishLaunchingNotification");
             if (application.Delegate != null)
             {
                 InterfaceBuilder.Lifecycle(application.Delegate, "DidFinishLaunching", () => application.Delegate.DidFinishLaunching(didFinish));
@@ -220,24 +232,33 @@ namespace AppKit
             var busyUntil = 0.0;
             var asyncBaseline = 0;
             var commandStarted = MainQueue.Now;
-            var warned = false;
+            var asyncWarned = false;
+            var waitingSince = -1.0;
 
             while (!terminateRequested)
             {
-                if (MainQueue.RunOnce())
+                var ranWork = MainQueue.RunOnce();
+                var now = MainQueue.Now;
+                if (waitingSince < 0 && (!Commands.IsEmpty || inputEnded))
+                {
+                    waitingSince = now;
+                }
+
+                // A queue that never falls idle (work posted again and again) holds a command back 10 s at most.
+                var flooded = waitingSince >= 0 && now - waitingSince > BusyQueueWaitSeconds;
+                if (ranWork && !flooded)
                 {
                     continue;
                 }
 
-                var now = MainQueue.Now;
-                var settled = MainQueue.IdleMilliseconds >= IdleMilliseconds && now >= busyUntil;
+                var settled = (flooded || MainQueue.IdleMilliseconds >= IdleMilliseconds) && now >= busyUntil;
                 var asyncBusy = MainQueue.PendingAsyncOperations > asyncBaseline;
                 if (settled && asyncBusy && now - commandStarted > AsyncWaitSeconds)
                 {
-                    if (!warned)
+                    if (!asyncWarned)
                     {
                         Console.Out.WriteLine($"warning: async work still running after {AsyncWaitSeconds} s; going on");
-                        warned = true;
+                        asyncWarned = true;
                     }
 
                     asyncBusy = false;
@@ -247,9 +268,15 @@ namespace AppKit
                 {
                     if (Commands.TryDequeue(out var line))
                     {
+                        if (flooded)
+                        {
+                            Console.Out.WriteLine($"warning: the main queue did not fall idle in {BusyQueueWaitSeconds} s; going on");
+                        }
+
+                        waitingSince = -1;
                         asyncBaseline = MainQueue.PendingAsyncOperations;
                         commandStarted = now;
-                        warned = false;
+                        asyncWarned = false;
                         var sleep = RunCommand(line);
                         busyUntil = MainQueue.Now + sleep;
                         MainQueue.Touch();
@@ -262,7 +289,10 @@ namespace AppKit
                     }
                 }
 
-                MainQueue.WaitForWork(settled ? 100 : 20);
+                if (!ranWork)
+                {
+                    MainQueue.WaitForWork(settled ? 100 : 20);
+                }
             }
         }
 
@@ -361,7 +391,7 @@ namespace AppKit
 
                 shown++;
                 var content = window.ContentViewController;
-                Console.Out.WriteLine($"window {ControllerName(window)} title=\"{Escape(window.Title)}\"" + (content != null ? $": {content.GetType().Name}" : string.Empty));
+                Console.Out.WriteLine($"window {ControllerName(window)}" + (content != null ? $": {content.GetType().Name}" : string.Empty) + $" title=\"{Escape(window.Title)}\"");
                 var printed = new HashSet<NSViewController>();
                 if (content != null)
                 {

@@ -45,11 +45,6 @@ namespace AppKit
         {
         }
 
-        public override bool Equals(object obj) =>
-            obj is NSColor other && other.red == red && other.green == green && other.blue == blue && other.alpha == alpha && other.name == name;
-
-        public override int GetHashCode() => HashCode.Combine(red, green, blue, alpha, name);
-
         public override string ToString() => name ?? CGColor.ToString();
     }
 }

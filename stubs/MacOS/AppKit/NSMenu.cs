@@ -13,11 +13,6 @@ namespace AppKit
         {
         }
 
-        public NSMenu(string title)
-        {
-            Title = title;
-        }
-
         public string Title { get; set; } = string.Empty;
 
         public NSMenuItem[] Items => items.ToArray();
@@ -135,7 +130,7 @@ namespace AppKit
 
         public NSStatusItem CreateStatusItem(nfloat length)
         {
-            var item = new NSStatusItem { Length = length };
+            var item = new NSStatusItem();
             lock (Items)
             {
                 Items.Add(item);
@@ -150,8 +145,6 @@ namespace AppKit
         internal NSStatusItem()
         {
         }
-
-        public nfloat Length { get; set; }
 
         public NSMenu Menu { get; set; }
 

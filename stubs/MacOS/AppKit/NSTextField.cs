@@ -11,11 +11,6 @@ namespace AppKit
         {
         }
 
-        public NSTextField(CGRect frameRect)
-        {
-            Frame = frameRect;
-        }
-
         protected internal NSTextField(IntPtr handle) : base(handle)
         {
         }

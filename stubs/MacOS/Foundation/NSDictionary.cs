@@ -26,7 +26,5 @@ namespace Foundation
         {
             Items = items;
         }
-
-        public nuint Count => (nuint)Items.Length;
     }
 }

@@ -10,15 +10,12 @@ namespace Foundation
 
     public class NSNotification : NSObject
     {
-        internal NSNotification(string name, NSObject obj)
+        internal NSNotification(string name)
         {
             Name = name;
-            Object = obj;
         }
 
         public string Name { get; }
-
-        public NSObject Object { get; }
     }
 
     public class NSThread : NSObject
