@@ -7,7 +7,6 @@ using RalnoVan.Infrastructure.Mac;
 using RalnoVan.Infrastructure.Services;
 using RalnoVan.Provisioning.Models;
 using RalnoVan.Provisioning.Services;
-using RalnoVan.Provisioning.Mac;
 using RalnoVan.Provisioning.Mac.Services;
 using RalnoVan.Infrastructure.Properties;
 

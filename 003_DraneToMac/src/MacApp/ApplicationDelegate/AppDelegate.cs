@@ -18,7 +18,6 @@ using RalnoVan.Provisioning.Services;
 using RalnoVan.DraneTo.Cloud;
 using DraneTo.Mac.Helpers;
 using DraneTo.Mac.Mac.Services;
-using RalnoVan.DraneTo.Shared.Cloud;
 using RalnoVan.DraneTo.Shared.Events;
 using RalnoVan.DraneTo.Shared.Interfaces;
 using RalnoVan.UnilyticsLogger.Interfaces;
@@ -26,7 +25,7 @@ using RalnoVan.WiFi.Core.Interfaces;
 using Newtonsoft.Json;
 using Sparkle;
 using ObjCRuntime;
-using DraneTo.Mac.AbstractClasses;
+using RalnoVan.Infrastructure;
 
 namespace DraneTo.Mac
 {
@@ -222,7 +221,7 @@ namespace DraneTo.Mac
         ItsUser = user
       };
 
-      var bootstrapper = PlusProductSelector.GetCurrentBootstrapper(_currentUserInfoHandler);
+      var bootstrapper = PlusProductSelector.CreateBootstrapper(_currentUserInfoHandler);
 
       SetDefaultSelectedTeam();
 

@@ -5,7 +5,6 @@ using RalnoVan.Infrastructure.Events;
 using RalnoVan.Infrastructure.Mac.Helpers;
 using RalnoVan.Networking.Models;
 using RalnoVan.Provisioning.Models;
-using RalnoVan.DraneTo.Cloud.Events;
 using RalnoVan.DraneTo.Cloud.Interfaces;
 using RalnoVan.DraneTo.Cloud.Models;
 using RalnoVan.DraneTo.Shared;

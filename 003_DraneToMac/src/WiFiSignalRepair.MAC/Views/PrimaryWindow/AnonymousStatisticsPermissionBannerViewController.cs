@@ -7,7 +7,7 @@ using RalnoVan.DraneTo.Shared.Events;
 
 namespace DraneTo.Mac
 {
-	[Export]
+	[System.ComponentModel.Composition.Export]
 	[Register("AnonymousStatisticsPermissionBannerViewController")]
 	public class AnonymousStatisticsPermissionBannerViewController : NSViewController, IPartImportsSatisfiedNotification
 	{

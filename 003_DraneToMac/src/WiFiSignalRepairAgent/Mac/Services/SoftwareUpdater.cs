@@ -6,7 +6,7 @@ using Sparkle;
 
 namespace DraneTo.Mac.Mac.Services
 {
-	[Export]
+	[System.ComponentModel.Composition.Export]
 	public class SoftwareUpdater : NSObject
 	{
 		#region Constants

@@ -1,6 +1,6 @@
 using AppKit;
 using Foundation;
-using RalnoVan.DraneTo.Cloud.Models;
+using RalnoVan.DraneTo.Shared.Models;
 using System;
 using System.Collections.Generic;
 
@@ -17,17 +17,17 @@ namespace DraneTo.Mac.Helpers
 
         public override string CompletedString(NSComboBox comboBox, string uncompletedString)
         {
-            return _rooms.Find(x => x.ItsName.StartsWith(uncompletedString, StringComparison.OrdinalIgnoreCase))?.ItsName;
+            return _rooms.Find(x => x.ItsRoomName.StartsWith(uncompletedString, StringComparison.OrdinalIgnoreCase))?.ItsRoomName;
         }
 
-        public override nint IndexOfItem(NSComboBox comboBox, string value) => _rooms.FindIndex(x => x.ItsName.Equals(value, StringComparison.OrdinalIgnoreCase));
+        public override nint IndexOfItem(NSComboBox comboBox, string value) => _rooms.FindIndex(x => x.ItsRoomName.Equals(value, StringComparison.OrdinalIgnoreCase));
 
 
         public override nint ItemCount(NSComboBox comboBox) => _rooms.Count;
 
         public override NSObject ObjectValueForItem(NSComboBox comboBox, nint index)
         {
-            return NSObject.FromObject(_rooms[(int)index].ItsName);
+            return NSObject.FromObject(_rooms[(int)index].ItsRoomName);
         }
 
         public void Add(Room room)

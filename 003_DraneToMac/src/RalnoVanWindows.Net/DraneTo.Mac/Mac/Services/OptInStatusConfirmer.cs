@@ -16,7 +16,7 @@ namespace DraneTo.Mac.Mac.Services
     /// based on the subscriber status and existing opt-in setting.
     /// <para>Meant to run at startup after we determine if the current user is a subscriber.</para>
     /// </summary>
-    [Export]
+    [System.ComponentModel.Composition.Export]
     public class OptInStatusConfirmer
     {
         public const string CONFIRMED_OPT_IN_SETTINGS_KEY = "confirmedOptIn";
