@@ -33,7 +33,7 @@ namespace DraneTo.Mac
         public bool ShowPasswordFlag => _showPasswordTextField.Hidden;
 
         [Export("IsUserAuthenticating")]
-        public bool IsUserAuthenticating => ItsLoginState == LoginState.LoggingIn;
+        public bool IsUserAuthenticating => ItsLoginState == LoginState.InProgress;
 
         [Export("IsShowProxyView")]
         public bool IsShowProxyView
@@ -85,7 +85,7 @@ namespace DraneTo.Mac
         }
 
         [Export("ItsAuthenticationStatusIcon")]
-        public NSAttributedString ItsAuthenticationStatusIcon => Utilities.GetFontAttributedText(ItsLoginResultState == LoginResultState.Valid ? "success" : "fail");
+        public NSAttributedString ItsAuthenticationStatusIcon => Utilities.GetFontAttributedText(ItsLoginResultState == LoginResultState.Successful ? "success" : "fail");
 
         [Export("IsLoginButtonEnabled")]
         public bool IsLoginButtonEnabled
@@ -208,7 +208,7 @@ namespace DraneTo.Mac
 
         private void SetErrorMode(LoginResultState loginResultState)
         {
-            if (loginResultState == LoginResultState.InvalidToken)
+            if (loginResultState == LoginResultState.Failed)
             {
                 SetInvalidTokenMode();
             }
@@ -261,8 +261,8 @@ namespace DraneTo.Mac
 
         async void LoginButtonPressed()
         {
-            ItsLoginResultState = LoginResultState.None;
-            ItsLoginState = LoginState.LoggingIn;
+            ItsLoginResultState = LoginResultState.NotDetermined;
+            ItsLoginState = LoginState.InProgress;
 
             
             var emailAddress = _emailTextField.StringValue;
@@ -281,7 +281,7 @@ namespace DraneTo.Mac
             var isValidAuth = await _loginViewModel.AttemptLoginAsync(emailAddress, passwordToken);
             if (isValidAuth)
             {
-                ItsLoginResultState = LoginResultState.Valid;
+                ItsLoginResultState = LoginResultState.Successful;
 
                 await System.Threading.Tasks.Task.Delay(2000);
 
@@ -289,7 +289,7 @@ namespace DraneTo.Mac
             }
             else
             {
-                ItsLoginResultState = LoginResultState.InvalidToken;
+                ItsLoginResultState = LoginResultState.Failed;
 
                 _errorMessageLabel.StringValue = _loginViewModel.LastMessage;
                 _errorMessageLabel.Hidden = false;
@@ -298,7 +298,7 @@ namespace DraneTo.Mac
 
             }
             
-            ItsLoginState = LoginState.Ready;
+            ItsLoginState = LoginState.Idle;
         }
 
         private void TogglePasswordTextFields()
@@ -325,8 +325,8 @@ namespace DraneTo.Mac
 
             _appDelegate = NSApplication.SharedApplication.Delegate as AppDelegate;
 
-            ItsLoginResultState = LoginResultState.None;
-            ItsLoginState = LoginState.Ready;
+            ItsLoginResultState = LoginResultState.NotDetermined;
+            ItsLoginState = LoginState.Idle;
 
             _emailTextField.Layer.BorderWidth = _showPasswordTextField.Layer.BorderWidth = _hidePasswordTextField.Layer.BorderWidth = 1;
         }

@@ -149,7 +149,7 @@ namespace DraneTo.Mac
                 }
 
                 _eventAggregator.GetEvent<SiteTypeUpdatedByUserEvent>().Publish(ItsSiteType.Value);
-                _eventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.Scanning);
+                _eventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.WiFiAudit);
             }
             catch (Exception)
             {
@@ -161,7 +161,7 @@ namespace DraneTo.Mac
         {
 
             var status = await _wiFiAuditService.RemoveHomeSiteAsync();
-            if (status == RemoveHomeSiteResponseStatus.FAILURE)
+            if (status == RemoveHomeSiteResponseStatus.Unauthenticated)
             {
                 var errorDesctiption = Constants.RetryCloudOperation;
                 AlertMessageDialog(errorDesctiption, Constants.FailedToRemoveHomeSite, NSAlertStyle.Warning);
@@ -187,7 +187,7 @@ namespace DraneTo.Mac
         private void ReplaceCancelButtonClicked(EventArgs args)
         {
             ItsSiteType = null;
-            _eventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.SiteSelection);
+            _eventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.SelectSiteType);
         }
 
 
@@ -196,7 +196,7 @@ namespace DraneTo.Mac
             await _userAppSettingsService.InitializeUserAppSettings().ConfigureAwait(false);
             if (!_userSubscriptionHandlerService.CanUserCreateHomeSite())
             {
-                _eventAggregator.GetEvent<ReplaceHomeSiteViewEvent>().Publish(ReplaceHomeSiteViewState.ReplaceHomeSiteConfirmationView);
+                _eventAggregator.GetEvent<ReplaceHomeSiteViewEvent>().Publish(ReplaceHomeSiteViewState.ReplaceExistingHomeSite);
                 return;
             }
             SaveSiteMap();
@@ -236,11 +236,11 @@ namespace DraneTo.Mac
             {
                 if (_userSubscriptionHandlerService.GetSubscriptionOffering().Equals(Constants.SiteLimitSubscriptionOffering))
                 {
-                    _eventAggregator.GetEvent<ReplaceHomeSiteViewEvent>().Publish(ReplaceHomeSiteViewState.SiteLimitReachedonView);
+                    _eventAggregator.GetEvent<ReplaceHomeSiteViewEvent>().Publish(ReplaceHomeSiteViewState.SiteLimitReached);
                 }
                 else
                 {
-                    _eventAggregator.GetEvent<ReplaceHomeSiteViewEvent>().Publish(ReplaceHomeSiteViewState.ReplaceHomeSiteConfirmationView);
+                    _eventAggregator.GetEvent<ReplaceHomeSiteViewEvent>().Publish(ReplaceHomeSiteViewState.ReplaceExistingHomeSite);
                 }
                 _eventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.ReplaceHomeSite);
                 return;

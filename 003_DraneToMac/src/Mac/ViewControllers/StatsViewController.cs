@@ -124,11 +124,11 @@ namespace DraneTo.Mac
 				{
 					switch (ItsSiteType)
 					{
-						case SiteType.Business: value = Constants.BUSINESS_ICON_CHAR;
+						case SiteType.WORK: value = Constants.BUSINESS_ICON_CHAR;
 							break;
-						case SiteType.Residential: value = Constants.HOME_ICON_CHAR;
+						case SiteType.HOME: value = Constants.HOME_ICON_CHAR;
 							break;
-						case SiteType.Standard: value = Constants.STANDARD_ICON_CHAR;
+						case SiteType.OTHER: value = Constants.STANDARD_ICON_CHAR;
 							break;
 						default:
 							break;
@@ -398,7 +398,7 @@ namespace DraneTo.Mac
 		{
 			get
 			{
-				if (ItsIsWiFiSecure == MeetsRequirement.True)
+				if (ItsIsWiFiSecure == MeetsRequirement.Yes)
 				{
 					return Utilities.GetFontAttributedText("r", UIConstants.KWSFPWUFSMAC_WIFI_ICON_FONT_SIZE);
 				}
@@ -552,7 +552,7 @@ namespace DraneTo.Mac
 		{
 			get
 			{
-				if (ItsIsWiFiSecure == MeetsRequirement.True)
+				if (ItsIsWiFiSecure == MeetsRequirement.Yes)
 				{
 					return "Secured";
 				}
@@ -568,7 +568,7 @@ namespace DraneTo.Mac
 		{
 			get
 			{
-				if (ItsIsGoodSignalStrength == MeetsRequirement.True)
+				if (ItsIsGoodSignalStrength == MeetsRequirement.Yes)
 				{
 					return "Strong";
 				}
@@ -894,16 +894,16 @@ namespace DraneTo.Mac
 
 				if (currentSecurityLevelDict[currentSecurityLevel] >= currentSecurityLevelDict[requiredSerity])
 				{
-					return MeetsRequirement.True;
+					return MeetsRequirement.Yes;
 				}
 				else
 				{
-					return MeetsRequirement.False;
+					return MeetsRequirement.No;
 				}
 			}
 			catch (Exception) { }
 
-			return MeetsRequirement.Unknown;
+			return MeetsRequirement.NotApplicable;
 			
 		}
 
@@ -925,15 +925,15 @@ namespace DraneTo.Mac
 
 			if (itsActivityLevels is null || bandWidth is null || (!itsActivityLevels.Contains (itsActivityKey)) || !itsWiFiAuditService.ItsConnectedToWiFiFlag)
 			{
-				return MeetsRequirement.Unknown;
+				return MeetsRequirement.NotApplicable;
 			}
 
 			if (!(ItsLastAuditUploadBandwidth >= bandWidth.ItsUploadSpeed) || !(ItsLastAuditDownloadBandwidth >= bandWidth.ItsDownloadSpeed))
 			{
-				return MeetsRequirement.False;
+				return MeetsRequirement.No;
 			}
 
-			return MeetsRequirement.True;
+			return MeetsRequirement.Yes;
 		}
 
 		void RegisterForEvents()
@@ -1061,8 +1061,8 @@ namespace DraneTo.Mac
 
 			if (teamSettings is null)
 			{
-				ItsIsGoodSignalStrength = MeetsRequirement.Unknown;
-				ItsIsWiFiSecure = MeetsRequirement.Unknown;
+				ItsIsGoodSignalStrength = MeetsRequirement.NotApplicable;
+				ItsIsWiFiSecure = MeetsRequirement.NotApplicable;
 				return;
 			}
 
@@ -1073,15 +1073,15 @@ namespace DraneTo.Mac
 		private MeetsRequirement GetSignalTestResult(double? minRequiredSignalStrength)
 		{
 			if (itsWiFiConnectionService?.ItsConnectedBssid == null || ItsSignalQuality == null || minRequiredSignalStrength is null)
-				return MeetsRequirement.Unknown;
+				return MeetsRequirement.NotApplicable;
 
 			if (!(minRequiredSignalStrength >= itsWiFiConnectionService?.ItsConnectedBssid?.ItsRssi))
 			{
-				return MeetsRequirement.True;
+				return MeetsRequirement.Yes;
 			}
 			else
 			{
-				return MeetsRequirement.False;
+				return MeetsRequirement.No;
 			}
 
 		}
@@ -1107,7 +1107,7 @@ namespace DraneTo.Mac
 		[Action("RunScanButtonPressed:")]
 		void HandleRunScanButton(NSObject sender)
 		{
-			ItsEventAggregator.GetEvent<AppStateChangedEvent>().Publish(AppState.Load);
+			ItsEventAggregator.GetEvent<AppStateChangedEvent>().Publish(AppState.WiFiAudit);
 			ItsEventAggregator.GetEvent<ScanRequestEvent>().Publish(EventArgs.Empty);
 		}
 

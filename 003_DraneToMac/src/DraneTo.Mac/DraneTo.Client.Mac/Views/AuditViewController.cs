@@ -485,7 +485,7 @@ namespace DraneTo.Mac
             get
             {
                 var format = IsScanComplete ? Resource.ScanCompleteHeader : Resource.ScanNowHeader;
-                var siteModifier = ItsSiteType == SiteType.HomeSite ?
+                var siteModifier = ItsSiteType == SiteType.HOME ?
                     $"\n {Resource.For} {ItsSelectedRoom?.ItsName}" :
                     "";
                 return string.Format(format, siteModifier);
@@ -554,10 +554,10 @@ namespace DraneTo.Mac
 
         [Export("ItsIsShowNonHomeSiteDataUploadInformation")]
         public bool ItsIsShowNonHomeSiteDataUploadInformation =>
-            IsScanComplete && ItsSiteType != null && ItsSiteType != SiteType.HomeSite;
+            IsScanComplete && ItsSiteType != null && ItsSiteType != SiteType.HOME;
 
         [Export("ItsCurrentSiteIsHomeSite")]
-        public bool ItsCurrentSiteIsHomeSite => ItsSiteType == SiteType.HomeSite;
+        public bool ItsCurrentSiteIsHomeSite => ItsSiteType == SiteType.HOME;
 
         [Export("ItsShowViewIssuesButtonFlag")]
         public bool ItsShowViewIssuesButtonFlag => !ItsAuditFailedFlag && ItsCurrentSiteIsHomeSite;
@@ -711,7 +711,7 @@ namespace DraneTo.Mac
         [Action("CreateNewRoomButtonPressed:")]
         private void CreateNewRoomButtonPressed(NSObject sender)
         {
-            ItsNetworkCheckStage = NetworkCheckStage.AddNewRoom;
+            ItsNetworkCheckStage = NetworkCheckStage.AddRoom;
         }
 
         [Action("CreateRoomCancelButtonPressed:")]
@@ -832,7 +832,7 @@ namespace DraneTo.Mac
 
                 if (ItsSelectedRoom == null) return;
                 IsScanComplete = false;
-                TakeSnapshot(ItsSelectedRoom, ScanType.General);
+                TakeSnapshot(ItsSelectedRoom, ScanType.Manual);
             }
             catch (Exception)
             {
@@ -874,12 +874,12 @@ namespace DraneTo.Mac
         {
             SelectRoomPageRoomSelectedHold();
             ItsEventAggregator.GetEvent<StopScanViewAutoClosingTimerEvent>().Publish(EventArgs.Empty);
-            ItsEventAggregator.GetEvent<AppStateChangedEvent>().Publish(AppState.Heat);
+            ItsEventAggregator.GetEvent<AppStateChangedEvent>().Publish(AppState.LiveStats);
         }
 
         private void ReturnToLiveStatsPage()
         {
-            ItsEventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.Heat);
+            ItsEventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.LiveStats);
         }
 
         private void ReturnToSelectRoomPage()
@@ -890,7 +890,7 @@ namespace DraneTo.Mac
                     _snapshotInProgressTokenSource.Cancel();
             }
 
-            if (ItsSiteType == SiteType.HomeSite)
+            if (ItsSiteType == SiteType.HOME)
             {
                 TransitionWiFiState();
             }
@@ -953,7 +953,7 @@ namespace DraneTo.Mac
 
         private void SelectRoomPageNetworkCheckActivitiesButtonPress()
         {
-            ItsNetworkCheckStage = ItsNetworkActivitiesSet() ? NetworkCheckStage.SelectRoom : NetworkCheckStage.NetworkActivities;
+            ItsNetworkCheckStage = ItsNetworkActivitiesSet() ? NetworkCheckStage.SelectRoom : NetworkCheckStage.ChooseNetworkActivities;
         }
 
         private void ResetCreateRoomNameTextField()
@@ -1074,12 +1074,12 @@ namespace DraneTo.Mac
             }
             else if (ItsNetworkCheckStage != NetworkCheckStage.NoWiFi)
             {
-                if (ItsNetworkCheckStage == NetworkCheckStage.ScanForHomeSiteRoom)
+                if (ItsNetworkCheckStage == NetworkCheckStage.CheckNetwork)
                 {
                     ReturnToSelectRoomPage();
                     return;
                 }
-                if (ItsNetworkCheckStage != NetworkCheckStage.Snapshot)
+                if (ItsNetworkCheckStage != NetworkCheckStage.ScanComplete)
                 {
                     SetNetworkCheckStageToNoWifi();
                 }
@@ -1088,7 +1088,7 @@ namespace DraneTo.Mac
 
         private void SetNetworkCheckStageToNetworkActivities()
         {
-            ItsEventAggregator.GetEvent<NetworkCheckStageEvent>().Publish(NetworkCheckStage.NetworkActivities);
+            ItsEventAggregator.GetEvent<NetworkCheckStageEvent>().Publish(NetworkCheckStage.ChooseNetworkActivities);
         }
 
         private void SetNetworkCheckStageToWelcome()
@@ -1161,13 +1161,13 @@ namespace DraneTo.Mac
                                 ReloadComboBoxData();
                             }
 
-                            if (ItsSiteType == SiteType.HomeSite)
+                            if (ItsSiteType == SiteType.HOME)
                             {
                                 ItsNetworkCheckStage = NetworkCheckStage.SelectRoom;
                             }
                             else if (ItsSiteType != null)
                             {
-                                ItsEventAggregator.GetEvent<StartWiFiScanEvent>().Publish(ScanType.General);
+                                ItsEventAggregator.GetEvent<StartWiFiScanEvent>().Publish(ScanType.Manual);
                             }
                         }
                     }
@@ -1177,7 +1177,7 @@ namespace DraneTo.Mac
 
         private void SetNetworkCheckStageToSplashscreen()
         {
-            ItsEventAggregator.GetEvent<NetworkCheckStageEvent>().Publish(NetworkCheckStage.Splashscreen);
+            ItsEventAggregator.GetEvent<NetworkCheckStageEvent>().Publish(NetworkCheckStage.AuditNotStarted);
         }
         #endregion
 
@@ -1281,7 +1281,7 @@ namespace DraneTo.Mac
         {
             if (status == CLAuthorizationStatus.Restricted || status == CLAuthorizationStatus.Denied)
             {
-                ItsEventAggregator.GetEvent<AppStateChangedEvent>().Publish(AppState.LocationPermissionRequired);
+                ItsEventAggregator.GetEvent<AppStateChangedEvent>().Publish(AppState.LocationPermission);
             }
         }
 
@@ -1367,7 +1367,7 @@ namespace DraneTo.Mac
         {
             ItsAuditFailedFlag = false;
             ResetTransientInformationInUnsubscribedState();
-            ItsNetworkCheckStage = NetworkCheckStage.ScanForHomeSiteRoom;
+            ItsNetworkCheckStage = NetworkCheckStage.CheckNetwork;
 
             if (!await ValidateCurrentSiteAsync())
             {
@@ -1387,7 +1387,7 @@ namespace DraneTo.Mac
                     activity => synchronizationContext?.Post(state => UpdateCheckResult(activity), null),
                     _snapshotInProgressTokenSource.Token).ConfigureAwait(true);
 
-                if (ItsSiteType == SiteType.HomeSite)
+                if (ItsSiteType == SiteType.HOME)
                 {
                     await Task.Run(async () =>
                     {
@@ -1413,7 +1413,7 @@ namespace DraneTo.Mac
                 return;
             }
 
-            ItsEventAggregator.GetEvent<NetworkCheckStageEvent>().Publish(NetworkCheckStage.Snapshot);
+            ItsEventAggregator.GetEvent<NetworkCheckStageEvent>().Publish(NetworkCheckStage.ScanComplete);
             IsScanComplete = true;
             StoreLastAuditMetricsData();
             ItsEventAggregator.GetEvent<LogSnapshotEvent>().Publish(new LogSnapshotArgs(room, scanType.ToString()));
@@ -1428,34 +1428,34 @@ namespace DraneTo.Mac
         private void NotifyCurrentSiteReset()
         {
             ItsEventAggregator.GetEvent<SiteTypeUpdatedEvent>().Publish(ItsSiteType);
-            ItsEventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.SiteSelection);
+            ItsEventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.SelectSiteType);
         }
 
         private void ShowCheckDetails(NetworkCheckActivity activity)
         {
             switch (activity)
             {
-                case NetworkCheckActivity.NetworkGateway:
+                case NetworkCheckActivity.CheckGateway:
                     _itsGatewayCheckDetails.ItsShowDetailsFlag = true;
                     break;
 
-                case NetworkCheckActivity.Internet:
+                case NetworkCheckActivity.CheckInternet:
                     _itsInternetCheckDetails.ItsShowDetailsFlag = true;
                     break;
 
-                case NetworkCheckActivity.CommonWebsites:
+                case NetworkCheckActivity.CheckWebSites:
                     _itsWebsitesCheckDetails.ItsShowDetailsFlag = true;
                     break;
 
-                case NetworkCheckActivity.WifiSignalStrength:
+                case NetworkCheckActivity.ScanWiFi:
                     _itsWifiSignalCheckDetails.ItsShowDetailsFlag = true;
                     break;
 
-                case NetworkCheckActivity.WifiDataUpload:
+                case NetworkCheckActivity.UploadTest:
                     _itsUploadCheckDetails.ItsShowDetailsFlag = true;
                     break;
 
-                case NetworkCheckActivity.WifiDataDownload:
+                case NetworkCheckActivity.DownloadTest:
                     _itsDownloadCheckDetails.ItsShowDetailsFlag = true;
                     break;
             }
@@ -1465,20 +1465,20 @@ namespace DraneTo.Mac
         {
             switch (activity)
             {
-                case NetworkCheckActivity.NetworkGateway:
+                case NetworkCheckActivity.CheckGateway:
                     ItsGatewayCheckDetails.ItsHasCheckedFlag = true;
                     ItsGatewayCheckDetails.ItsSuccessFlag = ItsWifiConfigurationService.ItsGatewayStatus.ItsSiteReachableFlag;
                     ItsGatewayCheckDetails.ItsSubString = Resource.GatewayIpAddressPrefix + ItsWifiConfigurationService.ItsGatewayIpAddress;
                     break;
 
-                case NetworkCheckActivity.Internet:
+                case NetworkCheckActivity.CheckInternet:
                     ItsInternetCheckDetails.ItsHasCheckedFlag = true;
                     ItsInternetCheckDetails.ItsSuccessFlag = ItsWifiConfigurationService.ItsSiteStatusCollection.Any(status => status.ItsSiteReachableFlag);
                     ItsInternetCheckDetails.ItsSubString = Resource.LocalIpAddressPrefix + ItsWifiConfigurationService.ItsLocalIpAddress +
                                                            Resource.PublicIpAddressPrefix + ItsWifiConfigurationService.ItsPublicIpAddress;
                     break;
 
-                case NetworkCheckActivity.CommonWebsites:
+                case NetworkCheckActivity.CheckWebSites:
                     ItsWebsitesCheckDetails.ItsHasCheckedFlag = true;
                     ItsWebsitesCheckDetails.ItsSuccessFlag = ItsWifiConfigurationService.ItsSiteStatusCollection.All(status => status.ItsSiteReachableFlag);
                     if (ItsWebsitesCheckDetails.ItsSuccessFlag)
@@ -1491,7 +1491,7 @@ namespace DraneTo.Mac
                         ItsWifiConfigurationService.ItsSiteStatusCollection.Where(status => !status.ItsSiteReachableFlag).Select(status => status.ItsUrl));
                     break;
 
-                case NetworkCheckActivity.WifiSignalStrength:
+                case NetworkCheckActivity.ScanWiFi:
                     ItsWifiSignalCheckDetails.ItsHasCheckedFlag = true;
                     if (ItsWifiConfigurationService.ItsConnectedToWiFiFlag)
                     {
@@ -1505,12 +1505,12 @@ namespace DraneTo.Mac
                     ItsWifiSignalCheckDetails.ItsShowDetailsFlag = false;
                     break;
 
-                case NetworkCheckActivity.WifiDataUpload:
+                case NetworkCheckActivity.UploadTest:
                     _itsUploadCheckDetails.ItsHasCheckedFlag = true;
                     UpdateUploadCheckResult(ItsWifiConfigurationService.ItsUploadSpeed, ItsMinRequiredBandwidth?.ItsUploadSpeed);
                     break;
 
-                case NetworkCheckActivity.WifiDataDownload:
+                case NetworkCheckActivity.DownloadTest:
                     _itsDownloadCheckDetails.ItsHasCheckedFlag = true;
                     UpdateDownloadCheckResult(ItsWifiConfigurationService.ItsDownloadSpeed, ItsMinRequiredBandwidth?.ItsDownloadSpeed);
                     break;
@@ -1547,7 +1547,7 @@ namespace DraneTo.Mac
                     CurrentAuditPage = DetermineFirstScreen();
                     break;
 
-                case NetworkCheckStage.NetworkActivities:
+                case NetworkCheckStage.ChooseNetworkActivities:
                     CurrentAuditPage = NetworkActivitiesPage;
                     break;
 
@@ -1555,16 +1555,16 @@ namespace DraneTo.Mac
                     CurrentAuditPage = SelectRoomPage;
                     break;
 
-                case NetworkCheckStage.Heat:
-                case NetworkCheckStage.ScanForHomeSiteRoom:
+                case NetworkCheckStage.AuditComplete:
+                case NetworkCheckStage.CheckNetwork:
                     CurrentAuditPage = ScanningPage;
                     break;
 
-                case NetworkCheckStage.AddNewRoom:
+                case NetworkCheckStage.AddRoom:
                     CurrentAuditPage = AddNewRoomPage;
                     break;
 
-                case NetworkCheckStage.Snapshot:
+                case NetworkCheckStage.ScanComplete:
                     CurrentAuditPage = SummaryPage;
                     break;
 
@@ -1572,7 +1572,7 @@ namespace DraneTo.Mac
                     CurrentAuditPage = NoWiFiPage;
                     break;
 
-                case NetworkCheckStage.Splashscreen:
+                case NetworkCheckStage.AuditNotStarted:
                     CurrentAuditPage = WelcomePage;
                     break;
             }
@@ -1679,7 +1679,7 @@ namespace DraneTo.Mac
 
         private void RetryAudit()
         {
-            ItsEventAggregator.GetEvent<StartWiFiScanEvent>().Publish(ScanType.General);
+            ItsEventAggregator.GetEvent<StartWiFiScanEvent>().Publish(ScanType.Manual);
             ItsEventAggregator.GetEvent<RemoveBannerRequestEvent>().Publish(new BannerPriority((int)BannerViewPriority.TestIssues));
         }
 

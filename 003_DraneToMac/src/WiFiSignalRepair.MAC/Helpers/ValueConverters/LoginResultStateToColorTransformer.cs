@@ -29,7 +29,7 @@ namespace DraneTo.Mac
 
 			var state = Utilities.NSObjectToEnumConverter<LoginResultState>(value);
 			return NSObject.FromObject(state == LoginResultState.NotDetermined ? 
-				ItsNotDeterminedBrush : state == LoginResultState.ValidCredentials ? ItsSuccessBrush : ItsFailedBrush);
+				ItsNotDeterminedBrush : state == LoginResultState.Successful ? ItsSuccessBrush : ItsFailedBrush);
 		}
 	}
 }

@@ -278,7 +278,7 @@ namespace DraneTo.Mac
             }).ConfigureAwait(false);
 
             ItsEventAggregator.GetEvent<AppStateChangedEvent>()
-                .Publish(AppState.SiteDesign);
+                .Publish(AppState.SelectSiteType);
         }
 
         #endregion

@@ -142,13 +142,13 @@ namespace DraneTo.Mac
 		{
 			switch (replaceHomeSiteViewState)
 			{
-                case ReplaceHomeSiteViewState.ReplaceHomeSiteConfirmationView:
+                case ReplaceHomeSiteViewState.ReplaceExistingHomeSite:
 					CurrentReplaceHomeSiteView = ItsReplaceHomeSiteConfirmationView;
 					break;
-                case ReplaceHomeSiteViewState.SiteLimitReachedonView:
+                case ReplaceHomeSiteViewState.SiteLimitReached:
                     CurrentReplaceHomeSiteView = ItsSiteLimitReachedView;
                     break;
-                case ReplaceHomeSiteViewState.RefreshSiteView:
+                case ReplaceHomeSiteViewState.RefreshSite:
                     CurrentReplaceHomeSiteView = ItsRefreshSiteView;
                     break;
 			}
@@ -167,7 +167,7 @@ namespace DraneTo.Mac
 		partial void GoToCloudDashboardButtonPressed(NSObject sender)
 		{
 			Constants.CloudDashboardUrl.Browse();
-			_eventAggregator.GetEvent<ReplaceHomeSiteViewEvent>().Publish(ReplaceHomeSiteViewState.RefreshSiteView);
+			_eventAggregator.GetEvent<ReplaceHomeSiteViewEvent>().Publish(ReplaceHomeSiteViewState.RefreshSite);
 		}
 
 		partial void RefreshSIteButtonPressed(NSObject sender)

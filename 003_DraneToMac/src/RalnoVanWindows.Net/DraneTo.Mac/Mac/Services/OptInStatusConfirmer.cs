@@ -59,14 +59,14 @@ namespace DraneTo.Mac.Mac.Services
 
             switch (optInState)
             {
-                case OptInState.OptedIn:
-                case OptInState.OptedInActive:
+                case OptInState.ForceOptIn:
+                case OptInState.ChoseOptIn:
                     CompleteOptInStatusConfirmation(true);
                     break;
-                case OptInState.OptedOut:
+                case OptInState.ChoseOptOut:
                     CompleteOptInStatusConfirmation(false);
                     break;
-                case OptInState.ShowModal:
+                case OptInState.NeverAsked:
                     ShowAnonymousUsageDataWindow();
                     break;
 
@@ -77,7 +77,7 @@ namespace DraneTo.Mac.Mac.Services
         {
             if (!isSignifiSubscriber)
             {
-                return OptInState.OptedIn;
+                return OptInState.ForceOptIn;
             }
 
             // If setting is null, not present, and user is subscriber
@@ -87,13 +87,13 @@ namespace DraneTo.Mac.Mac.Services
                 if (!storedValue.Value)
                 {
                     // If confirmedOptIn is false, but user is a subscriber, we want to show them modal
-                    return OptInState.ShowModal;
+                    return OptInState.NeverAsked;
                 }
 
-                return OptInState.OptedInActive;
+                return OptInState.ChoseOptIn;
             }
 
-            return OptInState.Undetermined;
+            return OptInState.NeverAsked;
         }
 
         protected virtual void ShowAnonymousUsageDataWindow()

@@ -33,7 +33,7 @@ namespace DraneTo.Mac
 				case LoginResultState.Failed:
 					brush = ItsFailedBrush;
 					break;
-				case LoginResultState.Success:
+				case LoginResultState.Successful:
 					brush = ItsSuccessBrush;
 					break;
 				default:
