@@ -96,6 +96,8 @@ namespace DraneTo.Cloud.Stub
             var app = builder.Build();
             SignInEndpoints.Map(app, AccountStore.Load(accountsFile), TokenIssuer.FromKeyFile(Path.Combine(keyFolder, "signing.key")), testMode);
             AnalyticsEndpoints.Map(app);
+            Audit.AuditEndpoints.Map(app, TokenIssuer.FromKeyFile(Path.Combine(keyFolder, "signing.key")));
+            Sites.SitesEndpoints.Map(app, accountsFile, TokenIssuer.FromKeyFile(Path.Combine(keyFolder, "signing.key")));
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;

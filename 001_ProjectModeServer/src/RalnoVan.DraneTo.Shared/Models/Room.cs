@@ -10,6 +10,8 @@ namespace RalnoVan.DraneTo.Shared.Models {
 
         public string ItsRoomName { get; set; }
 
+        public bool ItsHasBeenScannedFlag { get; set; }
+
         #endregion Auto-Generated Properties
     }
 }

@@ -12,5 +12,15 @@ namespace RalnoVan.DraneTo.Shared.Models
         public AuditResult ItsAuditResult { get; set; }
 
         public RoomSnapshot ItsSnapshot { get; set; }
+
+        /// <summary>
+        /// RSSI of the connected access point in dBm
+        /// </summary>
+        public int? ItsRssi { get; set; }
+
+        /// <summary>
+        /// The team's thresholds the snapshot is judged by
+        /// </summary>
+        public TestThresholds ItsTestThresholds { get; set; }
     }
 }

@@ -5,5 +5,9 @@ namespace RalnoVan.Networking.Interfaces
     /// </summary>
     public interface IIpAddressProviderService
     {
+        /// <summary>
+        /// The IPv4 address of the first interface that is up (not the loopback), or 0.0.0.0
+        /// </summary>
+        string GetLocalIpAddress();
     }
 }

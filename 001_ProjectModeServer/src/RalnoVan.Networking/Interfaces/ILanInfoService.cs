@@ -1,3 +1,5 @@
+using RalnoVan.WiFi.Core.Interfaces;
+
 namespace RalnoVan.Networking.Interfaces
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace RalnoVan.Networking.Interfaces
     /// </summary>
     public interface ILanInfoService
     {
+        /// <summary>
+        /// The router's address as the system reports it, or null
+        /// </summary>
+        string GetGatewayIpAddress();
+
+        /// <summary>
+        /// The router's hardware address, or null
+        /// </summary>
+        IMacAddress GetGatewayMacAddress();
     }
 }

@@ -5,5 +5,13 @@ namespace RalnoVan.Networking.Models
     /// </summary>
     public class PingResult
     {
+        public string ItsAddress { get; set; }
+
+        public bool ItsSuccessFlag { get; set; }
+
+        /// <summary>
+        /// Round trip in milliseconds (0 when it failed)
+        /// </summary>
+        public long ItsRoundTripTime { get; set; }
     }
 }

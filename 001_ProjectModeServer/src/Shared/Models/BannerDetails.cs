@@ -19,6 +19,15 @@ namespace RalnoVan.DraneTo.Shared.Models
         private int itsBannerPauseIntervalMinutes;
         #endregion
 
+        #region Constructor
+        public BannerDetails(string buttonMessage, string bannerMessage, BannerPriority bannerPriority)
+        {
+            ItsButtonMessage = buttonMessage;
+            ItsBannerMessage = bannerMessage;
+            ItsBannerPriority = bannerPriority;
+        }
+        #endregion
+
         #region Properties
         /// <summary>
         /// Banner icon of the banner notification

@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel.Composition;
 using System.Timers;
 using RalnoVan.Infrastructure.Events;
+using RalnoVan.DraneTo.Shared.Enums;
+using RalnoVan.DraneTo.Shared.Events;
 using RalnoVan.DraneTo.Shared.Interfaces;
 
 namespace RalnoVan.DraneTo.Shared
@@ -15,29 +17,31 @@ namespace RalnoVan.DraneTo.Shared
             itsEventAggregator = eventAggregator;
             itsUserAppSettingsService = userAppSettingsService;
             itsWiFiAuditService = wiFiAuditService;
+            applicationClosedEventToken = itsEventAggregator.GetEvent<ApplicationShuttingDownEvent>().Subscribe(_ => Unsubscribe());
         }
         #endregion
 
         #region Properties
         /// <summary>
-        /// True if the signed-in team has a current subscription
+        /// True if the signed-in team has a current Signifi subscription
         /// </summary>
         public bool ItsIsSignifiSubscriberFlag
         {
-            get { return ItsIsWelteniaSubscriberFlag; }
-            set { ItsIsWelteniaSubscriberFlag = value; }
+            get { return itsWiFiAuditService.ItsIsWelteniaSubscriberFlag; }
+            set { itsWiFiAuditService.ItsIsWelteniaSubscriberFlag = value; }
         }
         #endregion
 
         #region Methods
         /// <summary>
-        /// Starts counting the time to the next automatic audit
+        /// Starts the automatic audits: one every MINUTES_TO_START_AUDIT minutes
         /// </summary>
         public void Subscribe()
         {
             Unsubscribe();
+            itsScanEnabled = true;
             itsSecondsTimer = new Timer(1000);
-            itsSecondsTimer.Elapsed += OnSecondElapsed;
+            itsSecondsTimer.Elapsed += (sender, args) => Tick();
             itsSecondsTimer.Start();
         }
 
@@ -46,19 +50,34 @@ namespace RalnoVan.DraneTo.Shared
         /// </summary>
         public void Unsubscribe()
         {
+            itsScanEnabled = false;
             itsSecondsTimer?.Dispose();
             itsSecondsTimer = null;
+            itsSecondsElapsed = itsMinutesFromLastAudit = 0;
         }
 
         public void Dispose()
         {
             Unsubscribe();
+            itsEventAggregator.GetEvent<ApplicationShuttingDownEvent>().Unsubscribe(applicationClosedEventToken);
         }
 
-        private void OnSecondElapsed(object sender, ElapsedEventArgs e)
+        /// <summary>
+        /// One second has passed: starts an audit when it is time and the user is a subscriber
+        /// </summary>
+        internal void Tick()
         {
             itsSecondsElapsed++;
             itsMinutesElapsed = itsSecondsElapsed / 60;
+            if (itsMinutesElapsed - itsMinutesFromLastAudit < MINUTES_TO_START_AUDIT)
+            {
+                return;
+            }
+            itsMinutesFromLastAudit = itsMinutesElapsed;
+            if (itsScanEnabled && ItsIsSignifiSubscriberFlag)
+            {
+                itsEventAggregator.GetEvent<StartWiFiScanEvent>().Publish(ScanType.Automatic);
+            }
         }
         #endregion
     }

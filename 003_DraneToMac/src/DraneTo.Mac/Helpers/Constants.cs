@@ -35,7 +35,7 @@ namespace DraneTo.Mac.Helpers
         /// The cloud dashboard, where sites are managed (setting <c>CloudDashboardUrl</c>)
         /// </summary>
         public static string CloudDashboardUrl =>
-            UrlSetting.Read("CloudDashboardUrl", "DRANETO_CLOUD_DASHBOARD_URL", "https://cloud.signifi.example/dashboard");
+            ApplicationConfiguration.Read("CloudDashboardUrl");
 
         #endregion
     }

@@ -164,7 +164,7 @@ namespace DraneTo.Mac.Helpers
         /// The Signifi page where a free trial starts (setting <c>SignifiLandingPageUrl</c>)
         /// </summary>
         public static string SignifiLandingPage =>
-            UrlSetting.Read("SignifiLandingPageUrl", "DRANETO_SIGNIFI_LANDING_PAGE_URL", "https://signifi.example/");
+            ApplicationConfiguration.Read("SignifiLandingPageUrl");
 
         #endregion
 

@@ -22,6 +22,7 @@ using RalnoVan.WiFiAnalytics.Events;
 using RalnoVan.UnilyticsLogger.Interfaces;
 using RalnoVan.WiFiScanner.Mac.Services;
 using Constants = RalnoVan.DraneTo.Shared.Resources.SharedConstants.Constants;
+using CustomTransformer = DraneTo.Mac.Helpers.CustomTransformer;
 
 namespace DraneTo.Mac
 {

@@ -1,3 +1,6 @@
+using System.Threading.Tasks;
+using RalnoVan.DraneTo.Cloud.Models;
+
 namespace RalnoVan.DraneTo.Shared.Interfaces
 {
     /// <summary>
@@ -5,5 +8,21 @@ namespace RalnoVan.DraneTo.Shared.Interfaces
     /// </summary>
     public interface IUserAppSettingsService
     {
+        /// <summary>
+        /// The team's test criteria; null until the cloud has answered
+        /// </summary>
+        TeamSettings GetTeamSettings();
+
+        /// <summary>
+        /// Reads the team's settings and sites from the cloud
+        /// </summary>
+        Task InitializeUserAppSettings();
+
+        /// <summary>
+        /// The cloud's home site, when there is one
+        /// </summary>
+        UserAppSettingSiteInfo GetMatchedHomeSite();
+
+        void RemoveHomeSiteFromCollection();
     }
 }

@@ -2,6 +2,10 @@ namespace RalnoVan.DraneTo.Shared.Models
 {
     public partial class BannerPriority
     {
+        public BannerPriority()
+        {
+        }
+
         public BannerPriority(int priority)
         {
             ItsPriority = priority;

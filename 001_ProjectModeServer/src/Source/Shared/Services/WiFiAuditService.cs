@@ -25,6 +25,9 @@ using Timer = System.Timers.Timer;
 using RalnoVan.WiFiAnalytics.Interfaces;
 using RalnoVan.WiFiAnalytics.Events;
 using System.Runtime.CompilerServices;
+using System.Diagnostics;
+using System.Threading.Tasks;
+using RalnoVan.Infrastructure.Interfaces;
 
 namespace RalnoVan.DraneTo.Shared.Services
 {
@@ -44,6 +47,11 @@ namespace RalnoVan.DraneTo.Shared.Services
         /// Time to wait for the throughput test before notifying the user
         /// </summary>
         private const int THROUGHPUT_TIMEOUT_MS = 40000;
+
+        private const int THROUGHPUT_BYTES = 2000000;
+        private const int PING_TIMEOUT_MS = 1000;
+        private const string COMMON_WEBSITES_SETTING = "CommonWebsites";
+        private const string SLOW_THROUGHPUT_MESSAGE = "The speed test is taking longer than expected.";
         #endregion
 
         /// <summary>
@@ -141,6 +149,16 @@ namespace RalnoVan.DraneTo.Shared.Services
         /// represents the required bandwidth
         /// </summary>
         private readonly IRequiredBandwidthProvider itsRequiredBandwidthProvider = null;
+
+        private readonly IWiFiCollections itsWiFiCollections;
+        private readonly IWebRequester itsWebRequester;
+        private readonly IAppSettingsAccessor itsAppSettingsAccessor;
+        private readonly UserInfoHandler itsUserInfoHandler;
+
+        /// <summary>
+        /// Site map of the connected site, null when the site is not known
+        /// </summary>
+        private SiteMap itsSiteMap;
 
         /// <summary>
         /// The state of the network speed test
@@ -436,17 +454,17 @@ namespace RalnoVan.DraneTo.Shared.Services
         /// <summary>
         /// Id of the connected site
         /// </summary>
-        public long? ItsSiteId { get; }
+        public long? ItsSiteId { get; private set; }
 
         /// <summary>
         /// Site Rooms
         /// </summary>
-        public List<Room> ItsSiteRooms { get; }
+        public List<Room> ItsSiteRooms => itsSiteMap?.ItsRooms ?? new List<Room>();
 
         /// <summary>
         /// Number of network activities scheduled on a site
         /// </summary>
-        public UserNetworkActivities ItsUserNetworkActivities { get; }
+        public UserNetworkActivities ItsUserNetworkActivities { get; private set; } = new UserNetworkActivities();
 
         /// <summary>
         /// Connected network Received Signal Strength Index (RSSI)
@@ -481,17 +499,403 @@ namespace RalnoVan.DraneTo.Shared.Services
         /// <summary>
         /// Determines whether the app has been provisioned by a Weltenia Subscriber
         /// </summary>
-        public bool ItsIsWelteniaSubscriberFlag { get; set; }
+        public bool ItsIsWelteniaSubscriberFlag
+        {
+            get
+            {
+                Team team = itsUserInfoHandler?.ItsUser?.ItsSelectedTeam;
+                return team?.ItsSubscription?.ItsOffering == ProvisioningConstantsHelper.Offering.Signifi && !team.ItsSubscription.IsExpired();
+            }
+            set { } // always the signed-in user's subscription
+        }
 
         /// <summary>
         /// Property holds the current WiFi connection status whether its in connected state or in not connected state
         /// </summary>
-        public bool ItsConnectedToWiFiFlag { get; }
+        public bool ItsConnectedToWiFiFlag => itsWiFiConnectionService?.ItsConnectedToWiFiFlag ?? false;
 
         /// <summary>
         /// True if running local diagnostics
         /// </summary>
         public bool ItsIsLocalTestFlag { get; set; }
+        #endregion
+
+        #region Constructor
+        [ImportingConstructor]
+        public WiFiAuditService(IEventAggregator eventAggregator, IWiFiConnectionService wiFiConnectionService, IWiFiCollections wiFiCollections,
+            IPingService pingService, IIpAddressProviderService ipAddressProviderService, ILanInfoService lanInfoService, IWebRequester webRequester,
+            ISiteMapService siteMapService, IUserAppSettingsService userAppSettingsService, IRequiredBandwidthProvider requiredBandwidthProvider,
+            IAppSettingsAccessor appSettingsAccessor, UserInfoHandler userInfoHandler)
+        {
+            itsEventAggregator = eventAggregator;
+            itsWiFiConnectionService = wiFiConnectionService;
+            itsWiFiCollections = wiFiCollections;
+            itsPingService = pingService;
+            itsIpAddressProviderService = ipAddressProviderService;
+            itsLanInfoService = lanInfoService;
+            itsWebRequester = webRequester;
+            itsSiteMapService = siteMapService;
+            itsUserAppSettingsService = userAppSettingsService;
+            itsRequiredBandwidthProvider = requiredBandwidthProvider;
+            itsAppSettingsAccessor = appSettingsAccessor;
+            itsUserInfoHandler = userInfoHandler;
+            itsSnapshots = new List<RoomSnapshot>();
+            ItsSiteStatusCollection = new ObservableCollection<SiteStatus>();
+            ItsPingedDomains = new List<PingResult>();
+            itsEventAggregator.GetEvent<SiteTypeUpdatedByUserEvent>().Subscribe(siteType => Task.Run(() => OnSiteTypeChosenAsync(siteType)));
+        }
+        #endregion
+
+        #region Site
+        /// <summary>
+        /// Finds the connected site: a site map of this network, else the cloud's home site
+        /// </summary>
+        public void RescanSiteForCloudMatch()
+        {
+            ItsConnectedSsid = itsWiFiConnectionService?.ItsSsid;
+            ItsConnectedBssidMacAddress = itsWiFiConnectionService?.ItsConnectedBssid?.ItsBssid;
+            ItsGatewayMacAddress = itsLanInfoService?.GetGatewayMacAddress();
+            List<SiteMap> siteMaps = itsSiteMapService.ReadSiteMaps() ?? new List<SiteMap>();
+            SiteMap siteMap = siteMaps.FirstOrDefault(map => map.ItsSite != null && map.ItsSite.ItsSiteType != SiteType.HOME && IsConnectedSite(map.ItsSite.ItsSiteIdentifier));
+            UserAppSettingSiteInfo site = siteMap == null ? null
+                : new UserAppSettingSiteInfo { ItsSiteId = siteMap.ItsSiteId, ItsSiteName = ItsConnectedSsid, ItsSiteType = siteMap.ItsSite.ItsSiteType };
+            if (site == null && ItsConnectedSsid != null && (site = GetCloudHomeSite()) != null)
+            {
+                // the home site belongs to the network it was first audited on
+                siteMap = siteMaps.FirstOrDefault(map => map.ItsSiteId == site.ItsSiteId);
+                if (siteMap == null)
+                {
+                    itsSiteMapService.WriteSiteMap(siteMap = NewSiteMap(site.ItsSiteId));
+                }
+                else if (!IsConnectedSite(siteMap.ItsSite?.ItsSiteIdentifier))
+                {
+                    site = null;
+                    siteMap = null;
+                }
+            }
+            SetSite(site, siteMap);
+        }
+
+        public void ResetCurrentSite()
+        {
+            SetSite(null, null);
+        }
+
+        public async Task<RemoveHomeSiteResponseStatus> RemoveHomeSiteAsync()
+        {
+            try
+            {
+                await itsWebRequester.DeleteAsync<object>(HomeSitePath()).ConfigureAwait(false);
+                return RemoveHomeSiteResponseStatus.Ok;
+            }
+            catch (Exception)
+            {
+                return RemoveHomeSiteResponseStatus.Unauthenticated;
+            }
+        }
+
+        private UserAppSettingSiteInfo GetCloudHomeSite()
+        {
+            try
+            {
+                itsUserAppSettingsService.InitializeUserAppSettings().GetAwaiter().GetResult();
+                UserAppSettingSiteInfo home = itsUserAppSettingsService.GetMatchedHomeSite();
+                return home == null ? null : new UserAppSettingSiteInfo { ItsSiteId = home.ItsSiteId, ItsSiteName = home.ItsSiteName, ItsSiteType = SiteType.HOME };
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The user saved a site type: a home site is made in the cloud when the team has none, then the site is looked up again
+        /// </summary>
+        private async Task OnSiteTypeChosenAsync(SiteType siteType)
+        {
+            try
+            {
+                if (siteType == SiteType.HOME && itsUserAppSettingsService.GetMatchedHomeSite() == null)
+                {
+                    await itsWebRequester.PostAsync<UserAppSettingSiteInfo>(HomeSitePath(),
+                        new UserAppSettingSiteInfo { ItsSiteName = ItsConnectedSsid, ItsSiteType = SiteType.HOME }).ConfigureAwait(false);
+                }
+            }
+            catch (Exception)
+            {
+            }
+            RescanSiteForCloudMatch();
+        }
+
+        private string HomeSitePath()
+        {
+            return $"sites/home?teamId={itsUserInfoHandler?.ItsUser?.ItsSelectedTeam?.ItsId}";
+        }
+
+        private bool IsConnectedSite(SiteIdentifier identifier)
+        {
+            return identifier != null && identifier.ItsSsid == ItsConnectedSsid &&
+                   (ItsGatewayMacAddress != null && identifier.ItsGatewayMacAddress == ItsGatewayMacAddress.ItsUlongValue ||
+                    identifier.ItsConnectedBssidMacAddress == ItsConnectedBssidMacAddress?.ItsUlongValue);
+        }
+
+        private SiteMap NewSiteMap(long siteId)
+        {
+            return new SiteMap
+            {
+                ItsSiteId = siteId,
+                ItsSite = new Site
+                {
+                    ItsUserId = itsUserInfoHandler?.ItsUser?.ItsUserId ?? 0,
+                    ItsSiteType = SiteType.HOME,
+                    ItsSiteIdentifier = new SiteIdentifier
+                    {
+                        ItsSsid = ItsConnectedSsid,
+                        ItsGatewayMacAddress = ItsGatewayMacAddress?.ItsUlongValue,
+                        ItsConnectedBssidMacAddress = ItsConnectedBssidMacAddress?.ItsUlongValue ?? 0
+                    }
+                },
+                ItsRooms = new List<Room>()
+            };
+        }
+
+        private void SetSite(UserAppSettingSiteInfo site, SiteMap siteMap)
+        {
+            itsSiteMap = siteMap;
+            ItsConnectedSite = site;
+            ItsSiteId = site?.ItsSiteId;
+            ItsSiteType = site?.ItsSiteType;
+            ItsUserNetworkActivities = siteMap?.ItsUserNetworkActivities ?? new UserNetworkActivities();
+            if (siteMap != null)
+            {
+                siteMap.ItsUserNetworkActivities = ItsUserNetworkActivities;
+                siteMap.ItsRooms = siteMap.ItsRooms ?? new List<Room>();
+            }
+            itsEventAggregator.GetEvent<SiteTopologyInitializedEvent>().Publish(site != null);
+            itsEventAggregator.GetEvent<SiteTypeUpdatedEvent>().Publish(ItsSiteType);
+            if (site != null)
+            {
+                PublishRequiredBandwidth();
+            }
+        }
+
+        private Bandwidth PublishRequiredBandwidth()
+        {
+            Bandwidth required = itsRequiredBandwidthProvider?.GetRequiredBandwidth(ItsUserNetworkActivities.ItsActivityLevels);
+            itsEventAggregator.GetEvent<UpdatedMinBandwidthEvent>().Publish(required);
+            return required;
+        }
+        #endregion
+
+        #region Rooms and sessions
+        public bool IsValidNameForNewRoom(string roomName)
+        {
+            return !string.IsNullOrWhiteSpace(roomName) &&
+                   !ItsSiteRooms.Any(room => string.Equals(room.ItsRoomName?.Trim(), roomName.Trim(), StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Adds the room to the connected site's map and keeps it; null when the name is not valid or no site is known
+        /// </summary>
+        public Room CreateRoom(string roomName)
+        {
+            if (itsSiteMap == null || !IsValidNameForNewRoom(roomName))
+            {
+                return null;
+            }
+            var room = new Room { ItsRoomId = itsSiteMap.ItsRooms.Select(r => r.ItsRoomId).DefaultIfEmpty(0).Max() + 1, ItsRoomName = roomName.Trim() };
+            itsSiteMap.ItsRooms.Add(room);
+            itsSiteMapService.WriteSiteMap(itsSiteMap);
+            return room;
+        }
+
+        public void RemoveAllSnapshotsOfRoom(Room room)
+        {
+            itsSnapshots.RemoveAll(snapshot => snapshot.ItsRoomName == room?.ItsRoomName);
+        }
+
+        public void StartNewSession()
+        {
+            ItsSnapshots = new List<RoomSnapshot>();
+            ItsScanStartedFlag = false;
+        }
+
+        public void FinalizeAuditSession()
+        {
+            StartNewSession();
+        }
+        #endregion
+
+        #region Checks
+        /// <summary>
+        /// Runs the checks in the order of NetworkCheckActivity, calling show as each starts and update as each ends
+        /// </summary>
+        public async Task<SignifiScanData> TakeSnapshot(Room room, AuditServiceCallback show, AuditServiceCallback update, CancellationToken cancellationToken)
+        {
+            itsCancellationToken = cancellationToken;
+            ItsScanStartedFlag = true;
+            if (itsSiteMap != null)
+            {
+                itsSiteMapService.WriteSiteMap(itsSiteMap);
+            }
+            Bandwidth required = PublishRequiredBandwidth();
+            for (var activity = NetworkCheckActivity.CheckGateway; activity <= NetworkCheckActivity.DownloadTest; activity++)
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                show?.Invoke(activity);
+                await RunCheckAsync(activity, cancellationToken).ConfigureAwait(false);
+                cancellationToken.ThrowIfCancellationRequested();
+                update?.Invoke(activity);
+            }
+
+            var snapshot = new RoomSnapshot { ItsRoomName = room?.ItsRoomName };
+            itsSnapshots.Add(snapshot);
+            if (room != null)
+            {
+                room.ItsHasBeenScannedFlag = true;
+            }
+            ItsLastAuditDateTime = DateTime.Now;
+            return new SignifiScanData
+            {
+                ItsRoom = room,
+                ItsSnapshot = snapshot,
+                ItsRssi = ItsConnectedNetworkRssi,
+                ItsTestThresholds = itsUserAppSettingsService?.GetTeamSettings()?.ItsTestCriteria?.ItsTestThresholds,
+                ItsAuditResult = new AuditResult
+                {
+                    ItsSiteId = ItsSiteId,
+                    ItsRoomName = room?.ItsRoomName,
+                    ItsGatewayTestSuccessFlag = ItsGatewayStatus.ItsSiteReachableFlag,
+                    ItsGatewayIpAddress = ItsGatewayIpAddress,
+                    ItsLocalIpAddress = ItsLocalIpAddress,
+                    ItsPublicIpAddress = ItsPublicIpAddress,
+                    ItsSiteStatuses = ItsSiteStatusCollection.ToList(),
+                    ItsSignalStrength = ItsSignalQuality,
+                    ItsAvailableBandwidth = new Bandwidth { ItsUploadSpeed = ItsUploadSpeed, ItsDownloadSpeed = ItsDownloadSpeed },
+                    ItsRequiredBandwidth = required,
+                    ItsAuditDateTime = ItsLastAuditDateTime
+                }
+            };
+        }
+
+        /// <summary>
+        /// Posts the scan data to the cloud, which counts its issues against the team's thresholds
+        /// </summary>
+        public async Task<SnapshotResponse> SendSnapshotToSignifi(SignifiScanData scanData)
+        {
+            SnapshotResponse response = await itsWebRequester.PostAsync<SnapshotResponse>($"sites/{ItsSiteId ?? scanData.ItsAuditResult?.ItsSiteId ?? 0}/snapshots", scanData).ConfigureAwait(false);
+            ItsSiteVisitUrl = response?.ItsSiteVisitUrl;
+            return response;
+        }
+
+        private async Task RunCheckAsync(NetworkCheckActivity activity, CancellationToken cancellationToken)
+        {
+            switch (activity)
+            {
+                case NetworkCheckActivity.CheckGateway:
+                    ItsGatewayIpAddress = itsLanInfoService?.GetGatewayIpAddress();
+                    ItsLocalGatewayTest = await itsPingService.PingAsync(ItsGatewayIpAddress, PING_TIMEOUT_MS).ConfigureAwait(false);
+                    ItsGatewayStatus = new SiteStatus { ItsUrl = ItsGatewayIpAddress, ItsSiteReachableFlag = ItsLocalGatewayTest.ItsSuccessFlag };
+                    break;
+                case NetworkCheckActivity.CheckInternet:
+                    ItsLocalIpAddress = itsIpAddressProviderService.GetLocalIpAddress();
+                    ItsPublicIpAddress = await GetPublicIpAddressAsync().ConfigureAwait(false);
+                    ItsPingedDomains = new List<PingResult>();
+                    ItsSiteStatusCollection = new ObservableCollection<SiteStatus>();
+                    await PingSitesAsync(CommonWebsites().Take(1)).ConfigureAwait(false);
+                    break;
+                case NetworkCheckActivity.CheckWebSites:
+                    await PingSitesAsync(CommonWebsites().Skip(1)).ConfigureAwait(false);
+                    break;
+                case NetworkCheckActivity.ScanWiFi:
+                    ItsConnectedBssid = itsWiFiConnectionService.ItsConnectedBssid;
+                    ItsSignalQuality = itsWiFiConnectionService.ItsSignalQuality;
+                    ItsConnectedNetworkRssi = ItsConnectedBssid?.ItsRssi;
+                    break;
+                case NetworkCheckActivity.CheckAP:
+                    List<IBssidDetails> sameSsid = (itsWiFiCollections?.ItsBssids ?? new List<IBssidDetails>())
+                        .Where(bssid => ItsConnectedBssid != null && bssid.ItsSsid == ItsConnectedBssid.ItsSsid).ToList();
+                    ItsMultipleAccessPointFoundFlag = sameSsid.Count > 1;
+                    ItsConnectedToBestAPFlag = ItsConnectedBssid == null || sameSsid.All(bssid => bssid.ItsRssi <= ItsConnectedBssid.ItsRssi);
+                    break;
+                case NetworkCheckActivity.UploadTest:
+                    itsSpeedTestState = SpeedTestActivityState.UPLOAD;
+                    var data = new byte[THROUGHPUT_BYTES];
+                    Random.Shared.NextBytes(data);
+                    ItsUploadSpeed = await TimedTransferAsync(async () =>
+                    {
+                        await itsWebRequester.PostBytesAsync("speedtest/upload", data, cancellationToken).ConfigureAwait(false);
+                        return data.Length;
+                    }).ConfigureAwait(false);
+                    break;
+                case NetworkCheckActivity.DownloadTest:
+                    itsSpeedTestState = SpeedTestActivityState.DOWNLOAD;
+                    ItsDownloadSpeed = await TimedTransferAsync(async () =>
+                        (await itsWebRequester.GetBytesAsync($"speedtest/download?bytes={THROUGHPUT_BYTES}", cancellationToken).ConfigureAwait(false)).Length).ConfigureAwait(false);
+                    itsSpeedTestState = SpeedTestActivityState.COMPLETE;
+                    break;
+            }
+        }
+
+        private async Task<string> GetPublicIpAddressAsync()
+        {
+            try
+            {
+                return await itsWebRequester.GetAsync<string>("ip").ConfigureAwait(false);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The first DOMAINS_TO_PING host names of the setting CommonWebsites (comma-separated)
+        /// </summary>
+        private IEnumerable<string> CommonWebsites()
+        {
+            return (itsAppSettingsAccessor?.ReadDefaultSetting<string>(COMMON_WEBSITES_SETTING) ?? string.Empty)
+                .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Take(DOMAINS_TO_PING);
+        }
+
+        private async Task PingSitesAsync(IEnumerable<string> sites)
+        {
+            foreach (PingResult result in await Task.WhenAll(sites.Select(site => itsPingService.PingAsync(site, PING_TIMEOUT_MS))).ConfigureAwait(false))
+            {
+                ItsPingedDomains.Add(result);
+                ItsSiteStatusCollection.Add(new SiteStatus { ItsUrl = result.ItsAddress, ItsSiteReachableFlag = result.ItsSuccessFlag });
+            }
+        }
+
+        /// <summary>
+        /// Runs the transfer and answers its speed in Mbps; a banner tells when it takes longer than THROUGHPUT_TIMEOUT_MS
+        /// </summary>
+        private async Task<double> TimedTransferAsync(Func<Task<int>> transfer)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            bool slow = false;
+            itsThroughputTimeoutTimer = new Timer(THROUGHPUT_TIMEOUT_MS) { AutoReset = false };
+            itsThroughputTimeoutTimer.Elapsed += (sender, args) =>
+            {
+                slow = true;
+                itsEventAggregator.GetEvent<ShowBannerRequestEvent>().Publish(
+                    new BannerDetails(string.Empty, SLOW_THROUGHPUT_MESSAGE, new BannerPriority((int)BannerViewPriority.SlowThroughput)));
+            };
+            itsThroughputTimeoutTimer.Start();
+            try
+            {
+                int bytes = await transfer().ConfigureAwait(false);
+                return Math.Round(bytes * 8 / 1e6 / Math.Max(watch.Elapsed.TotalSeconds, 1e-3), 2);
+            }
+            finally
+            {
+                itsThroughputTimeoutTimer.Dispose();
+                if (slow)
+                {
+                    itsEventAggregator.GetEvent<RemoveBannerRequestEvent>().Publish(new BannerPriority((int)BannerViewPriority.SlowThroughput));
+                }
+            }
+        }
         #endregion
     }
 }

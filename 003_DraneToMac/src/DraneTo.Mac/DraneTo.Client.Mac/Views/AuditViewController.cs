@@ -486,7 +486,7 @@ namespace DraneTo.Mac
             {
                 var format = IsScanComplete ? Resource.ScanCompleteHeader : Resource.ScanNowHeader;
                 var siteModifier = ItsSiteType == SiteType.HOME ?
-                    $"\n {Resource.For} {ItsSelectedRoom?.ItsName}" :
+                    $"\n {Resource.For} {ItsSelectedRoom?.ItsRoomName}" :
                     "";
                 return string.Format(format, siteModifier);
             }
@@ -1106,7 +1106,7 @@ namespace DraneTo.Mac
             var tmpAuditResult = new AuditResult
             {
                 ItsSiteId = ItsWifiConfigurationService.ItsSiteId,
-                ItsRoomName = ItsSelectedRoom.ItsName,
+                ItsRoomName = ItsSelectedRoom.ItsRoomName,
                 ItsGatewayTestSuccessFlag = _itsGatewayCheckDetails.ItsSuccessFlag,
                 ItsGatewayIpAddress = ItsWifiConfigurationService.ItsGatewayIpAddress,
                 ItsLocalIpAddress = ItsWifiConfigurationService.ItsLocalIpAddress,

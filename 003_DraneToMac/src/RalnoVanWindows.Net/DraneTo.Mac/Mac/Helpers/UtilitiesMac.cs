@@ -7,7 +7,7 @@ namespace DraneTo.Mac.Helpers
     public static class Utilities
     {
 
-        public static NSAttributedString GetFontAttributedText(string text, int fontSize)
+        public static NSAttributedString GetFontAttributedText(string text, double fontSize = 13)
         {
             var atrributes = new NSStringAttributes
             {
