@@ -98,6 +98,7 @@ namespace DraneTo.Cloud.Stub
             AnalyticsEndpoints.Map(app);
             Audit.AuditEndpoints.Map(app, TokenIssuer.FromKeyFile(Path.Combine(keyFolder, "signing.key")));
             Sites.SitesEndpoints.Map(app, accountsFile, TokenIssuer.FromKeyFile(Path.Combine(keyFolder, "signing.key")));
+            app.MapGet("/appcast.xml", () => Microsoft.AspNetCore.Http.Results.File(Path.Combine(AppContext.BaseDirectory, "appcast.xml"), "application/xml"));
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;

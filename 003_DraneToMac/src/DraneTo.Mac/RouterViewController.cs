@@ -61,22 +61,36 @@ namespace DraneTo.Mac
 
             itsEventAggregator.GetEvent<AppStateChangeRequestEvent>().SubscribeOnUIThread(ShowScreen, true);
             itsEventAggregator.GetEvent<AppStateChangedEvent>().SubscribeOnUIThread(ShowScreen, true);
+            itsEventAggregator.GetEvent<SiteTopologyInitializedEvent>().SubscribeOnUIThread(OnSiteTopologyInitialized, true);
+
+            // every screen is loaded now, so that each listens to its events before it is shown
+            foreach (var screen in itsScreenIdentifiers)
+            {
+                itsScreens[screen.Key] = (NSViewController)Storyboard.InstantiateControllerWithIdentifier(screen.Value);
+                _ = itsScreens[screen.Key].View;
+            }
             ShowScreen(AppState.LiveStats);
         }
 
         /// <summary>
-        /// Shows the screen of the state, made once from the storyboard and kept
+        /// A connected site that is not known yet needs its type chosen first
+        /// </summary>
+        private void OnSiteTopologyInitialized(bool isInitialized)
+        {
+            if (!isInitialized && ItsAppState == AppState.LiveStats)
+            {
+                ShowScreen(AppState.SelectSiteType);
+            }
+        }
+
+        /// <summary>
+        /// Shows the screen of the state
         /// </summary>
         private void ShowScreen(AppState appState)
         {
-            if (!itsScreenIdentifiers.TryGetValue(appState, out string identifier) || (itsCurrentScreen != null && appState == ItsAppState))
+            if (!itsScreens.TryGetValue(appState, out NSViewController screen) || (itsCurrentScreen != null && appState == ItsAppState))
             {
                 return;
-            }
-            if (!itsScreens.TryGetValue(appState, out NSViewController screen))
-            {
-                screen = (NSViewController)Storyboard.InstantiateControllerWithIdentifier(identifier);
-                itsScreens[appState] = screen;
             }
             if (itsCurrentScreen != null)
             {

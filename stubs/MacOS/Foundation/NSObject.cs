@@ -71,9 +71,11 @@ namespace Foundation
                     return;
                 }
 
+                // Every observer of this object is told, as Cocoa tells those of the keys that depend on
+                // the changed one (keyPathsForValuesAffecting...), which this stand-in does not declare.
                 foreach (var observation in observers)
                 {
-                    if (observation.Key == forKey)
+                    if (toNotify == null || !toNotify.Contains(observation.Observer))
                     {
                         (toNotify ??= new List<IKeyObserver>()).Add(observation.Observer);
                     }

@@ -18,6 +18,7 @@ using RalnoVan.Provisioning.Services;
 using RalnoVan.DraneTo.Cloud;
 using DraneTo.Mac.Helpers;
 using DraneTo.Mac.Mac.Services;
+using RalnoVan.DraneTo.Shared.Enums;
 using RalnoVan.DraneTo.Shared.Events;
 using RalnoVan.DraneTo.Shared.Interfaces;
 using RalnoVan.UnilyticsLogger.Interfaces;
@@ -65,6 +66,8 @@ namespace DraneTo.Mac
     OptInStatusConfirmer _optInStatusConfirmer;
     [Import]
     IUnilyticsLogger _unilyticsLogger;
+    [Import]
+    SoftwareUpdater _softwareUpdater;
     
     BaseBootstrapper _currentBootstrapper;
     AuthenticationService<User> _authenticatedUserService;
@@ -179,6 +182,7 @@ namespace DraneTo.Mac
       {
         NSApplication.SharedApplication.ActivationPolicy = NSApplicationActivationPolicy.Regular;
         NSApplication.SharedApplication.ActivateIgnoringOtherApps(true);
+        _eventAggregator?.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.About);
         if (NSApplication.SharedApplication.MainWindow == null)
         {
           NSApplication.SharedApplication.DangerousWindows[(nint)0]?.MakeKeyAndOrderFront(this);
@@ -508,6 +512,9 @@ namespace DraneTo.Mac
       SubscribeToEvents();
       RefreshTeamMenu();
       StartInitialNetworkScan();
+      _autoScan.Subscribe();
+      _isPlan = _wifiAuditService.ItsIsWelteniaSubscriberFlag;
+      SettingInitialOptInState();
     }
 
     [Action("CheckForUpdates:")]

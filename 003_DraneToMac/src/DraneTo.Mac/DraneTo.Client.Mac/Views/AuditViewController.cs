@@ -624,7 +624,7 @@ namespace DraneTo.Mac
 
         public SiteType? ItsSiteType => ItsWifiConfigurationService?.ItsSiteType;
 
-        public bool ItsUserNetworkActivitySelectedFlag { get; set; }
+        public bool ItsUserNetworkActivitySelectedFlag => ItsNetworkActivitiesSet();
         public Room ItsSelectedRoom
         {
             get => _itsSelectedRoom;
@@ -1266,6 +1266,8 @@ namespace DraneTo.Mac
             this.NoWiFiPage = new NSObjectBaseView();
             this.NetworkActivitiesPage = new NSObjectBaseView();
             this.WelcomePage = new NSObjectBaseView();
+            _currentAuditPage = SubscriberPage;
+            _currentAuditPage.IsVisible = true;
         }
 
         #endregion Button / Box Setup
@@ -1696,6 +1698,8 @@ namespace DraneTo.Mac
         public void OnImportsSatisfied()
         {
             AssignLocalcheckingFlag();
+            ItsIsSignifiSubscriberFlag = ItsWifiConfigurationService.ItsIsWelteniaSubscriberFlag;
+            ItsHasWiFiConnectionFlag = ItsWifiConfigurationService.ItsConnectedToWiFiFlag;
             SubscribeToEvents();
             ScanForHomeSiteRoom();
             AssignScanningPageCheckInformation();

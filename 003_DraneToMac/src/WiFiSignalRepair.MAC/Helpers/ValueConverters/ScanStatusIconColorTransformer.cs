@@ -23,7 +23,7 @@ namespace DraneTo.Mac
 				return value;
 			}
 
-			var scanStatus = value.ToString () == "true" ? ItsSuccessBrush : ItsFailureBrush;
+			var scanStatus = string.Equals(value.ToString (), "true", StringComparison.OrdinalIgnoreCase) ? ItsSuccessBrush : ItsFailureBrush;
 			return NSObject.FromObject (scanStatus);
 		}
 	}
