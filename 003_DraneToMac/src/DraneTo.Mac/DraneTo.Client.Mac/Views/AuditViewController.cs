@@ -1701,6 +1701,7 @@ namespace DraneTo.Mac
             ItsIsSignifiSubscriberFlag = ItsWifiConfigurationService.ItsIsWelteniaSubscriberFlag;
             ItsHasWiFiConnectionFlag = ItsWifiConfigurationService.ItsConnectedToWiFiFlag;
             SubscribeToEvents();
+            OnLocationPermissionAuthorizationChangedEvent(CLLocationManager.Status);
             ScanForHomeSiteRoom();
             AssignScanningPageCheckInformation();
         }

@@ -228,6 +228,7 @@ namespace DraneTo.Mac
         {
             ItsIsLocationPermissionEnabled = false;
             SetupCollectionAndSubscribe ();
+            SetPagesBasedOnPermissions (CLLocationManager.Status);
         }
 
         #endregion
