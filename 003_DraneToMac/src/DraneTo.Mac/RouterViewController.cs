@@ -6,6 +6,7 @@ using Foundation;
 using DraneTo.Mac.Controllers;
 using RalnoVan.DraneTo.Shared.Enums;
 using RalnoVan.DraneTo.Shared.Events;
+using RalnoVan.DraneTo.Shared.Interfaces;
 using RalnoVan.Infrastructure.Events;
 
 namespace DraneTo.Mac
@@ -33,6 +34,9 @@ namespace DraneTo.Mac
 
         [Import]
         private IEventAggregator itsEventAggregator;
+
+        [Import]
+        private IWiFiConnectionService itsWiFiConnectionService;
 
         [Import]
         private SubscriptionBannerViewController itsSubscriptionBannerViewController;
@@ -70,6 +74,9 @@ namespace DraneTo.Mac
                 _ = itsScreens[screen.Key].View;
             }
             ShowScreen(AppState.LiveStats);
+
+            // the banners listen now: the app may ask for the anonymous-statistics choice
+            (NSApplication.SharedApplication.Delegate as AppDelegate)?.SettingInitialOptInState();
         }
 
         /// <summary>
@@ -77,7 +84,7 @@ namespace DraneTo.Mac
         /// </summary>
         private void OnSiteTopologyInitialized(bool isInitialized)
         {
-            if (!isInitialized && ItsAppState == AppState.LiveStats)
+            if (!isInitialized && ItsAppState == AppState.LiveStats && itsWiFiConnectionService.ItsConnectedToWiFiFlag)
             {
                 ShowScreen(AppState.SelectSiteType);
             }

@@ -514,7 +514,6 @@ namespace DraneTo.Mac
       StartInitialNetworkScan();
       _autoScan.Subscribe();
       _isPlan = _wifiAuditService.ItsIsWelteniaSubscriberFlag;
-      SettingInitialOptInState();
     }
 
     [Action("CheckForUpdates:")]
