@@ -10,6 +10,8 @@ using System.Threading.Tasks;
 using RalnoVan.Infrastructure.Events;
 using RalnoVan.Infrastructure.Interfaces;
 using RalnoVan.Infrastructure.Mac.Helpers;
+using RalnoVan.Infrastructure.Mac.Services;
+using RalnoVan.Infrastructure.Services;
 using RalnoVan.Provisioning;
 using RalnoVan.Provisioning.Events;
 using RalnoVan.Provisioning.Mac.Services;
@@ -216,7 +218,7 @@ namespace DraneTo.Mac
       _authenticatedUserService = new AuthenticationService<User>(
         tokenRepository,
         new AuthServer(ApplicationConfiguration.AuthServerUrl, GetCurrentEnvironment(), ApplicationConfiguration.ClientId),
-        null);
+        new ProxyConfigurationService(new MacAppSettingsAccessor()).GetWebProxy());
 
       var user = _authenticatedUserService.CurrentUser();
 
