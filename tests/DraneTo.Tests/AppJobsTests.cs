@@ -43,10 +43,21 @@ namespace DraneTo.Tests
         {
             using var app = new AppRun();
             app.Run(AppRun.SignIn("user@example.com", "secret"));
-            string output = app.Run("show\nmenu Sign Out\nshow\n");
+            string output = app.Run("show\nmenu Manage Account\nmenu User Guide\nmenu Sign Out\nshow\n");
+            Assert.Contains("open " + app.Url + "/account", output);
+            Assert.Contains("/guide", output);
             Assert.Contains("RouterViewController", output.Split("> menu Sign Out")[0]);
             Assert.Contains("window LoginWindowController: LoginViewController", output.Split("> menu Sign Out")[1]);
             Assert.False(File.Exists(Path.Combine(app.Folder, "token")));
+        }
+
+        [Fact]
+        public void ShowingThePasswordKeepsItsText()
+        {
+            using var app = new AppRun();
+            string output = app.Run("type _hidePasswordTextField secret\nclick _showPasswordButton\nshow\n");
+            Assert.Contains("_showPasswordTextField NSTextField text=\"secret\" hidden=false", output);
+            Assert.Contains("_hidePasswordTextField NSSecureTextField text=\"secret\" hidden=true", output);
         }
 
         [Fact]

@@ -19,6 +19,8 @@ namespace DraneTo.Tests
         private readonly WebApplication itsServer;
         private readonly string itsUrl;
 
+        public string Url => itsUrl;
+
         public AppRun()
         {
             itsServer = CloudServer.Start(0, true, Folder);
