@@ -126,6 +126,19 @@ namespace DraneTo.Tests
         }
 
         [Fact]
+        public void AfterARestartTheSiteOffersItsRoomsAndShowsItsLastAudit()
+        {
+            using var app = new AppRun();
+            app.Subscribe("user@example.com");
+            app.Run(AppRun.SignIn("user@example.com", "secret") + "click Run scan\nclick Get started\nclick _networkActivitiesWebBrowserButton\nclick Next\n" +
+                "click Add a room\ntype _createNewRoomTextField Kitchen\nclick Done\nclick Take snapshot\nsleep 8\nclick _doneScanningButton\n");
+            string output = app.Run("sleep 2\nshow\nclick Run scan\nshow\n");
+            Assert.Contains("noAudit NSTextField text=\"Run a scan to see what your Wi-Fi allows.\" hidden=true", output.Split("> click Run scan")[0]);
+            Assert.Contains("_roomSelectionCombobox NSComboBox text=\"Kitchen\" selected=0 items=1", output);
+            Assert.Matches("LastAuditReport.ItsAvailableBandwidth.ItsUploadSpeed = \"[0-9.]+\"", output);
+        }
+
+        [Fact]
         public void ChoosingWorkSavesTheSiteMapOfTheConnectedNetwork()
         {
             using var app = new AppRun();

@@ -974,6 +974,7 @@ namespace DraneTo.Mac
 		void OnSiteTopologyInitialized(bool isInitialized)
 		{
 			ItsIsSiteInitializedFlag = isInitialized;
+			OnLastAuditResultUpdatedEvent(itsAuditSummaryService.GetAuditResult(itsWiFiAuditService.ItsSiteId));
 		}
 
 		private void UpdateUploadDownloadDataRate(InterfaceStats interfaceStats)

@@ -297,6 +297,7 @@ namespace DraneTo.Mac
       {
         var newTeam = _currentUserInfoHandler.ItsUser.ItsTeams.Where(x => x.ItsId == (uint)senderMenuItem.Tag).FirstOrDefault();
         _userTeamSettings.UpdateSelectedTeam(newTeam);
+        _eventAggregator.GetEvent<RefreshUserEvent>().Publish(_currentUserInfoHandler.ItsUser);
       }
       catch (Exception exception)
       {

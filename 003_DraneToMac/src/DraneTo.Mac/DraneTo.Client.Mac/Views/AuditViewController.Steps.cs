@@ -22,9 +22,18 @@ namespace DraneTo.Mac
             NumberOfChosenNetworkActivities = ItsWifiConfigurationService.ItsUserNetworkActivities?.ItsActivityLevels.Count ?? 0;
         }
 
+        /// <summary>
+        /// The site is known: its kept rooms fill the room list and its last audit is shown
+        /// </summary>
         private void SetIsSiteInitializedStateFlag(bool siteInitializedFlag)
         {
             ItsIsSiteInitializedFlag = siteInitializedFlag;
+            _itsRoomTypesDataSource.Clear();
+            ItsWifiConfigurationService.ItsSiteRooms.ForEach(_itsRoomTypesDataSource.Add);
+            ItsSelectedRoom = null;
+            _roomSelectionCombobox.DataSource = _itsRoomTypesDataSource;
+            ReloadComboBoxData();
+            StoreDataForLastAudit();
         }
 
         /// <summary>
