@@ -20,6 +20,7 @@ namespace DraneTo.Tests
             Assert.Contains("_configureProxyButton", output);
             Assert.Contains("Start free trial", output);
             Assert.Contains("enabled", File.ReadAllText(Path.Combine(app.Folder, "login-items")));
+            Assert.DoesNotContain("> quit", output); // Quit ended the app before the quit the run adds
         }
 
         [Fact]
@@ -105,6 +106,18 @@ namespace DraneTo.Tests
         }
 
         [Fact]
+        public void PaidAuditWithoutWiFiShowsTheNoWiFiPageAndGoesBackToTheStatistics()
+        {
+            using var app = new AppRun();
+            app.Subscribe("user@example.com");
+            string[] output = app.Run(AppRun.SignIn("user@example.com", "secret"),
+                () => File.WriteAllText(app.DeviceFile, File.ReadAllText(app.DeviceFile).Replace("\"connected\"", "\"lastConnected\"")),
+                "sleep 2\nclick Run scan\nshow\nclick Back to statistics\nshow\n").Split("> click Back to statistics");
+            Assert.Contains("_noWiFiBoxView NSBox title=\"No Wi-Fi\" hidden=false", output[0]);
+            Assert.Contains("controller StatsViewController", output[1]);
+        }
+
+        [Fact]
         public void SubscriberNeverAskedChoosesAnonymousStatistics()
         {
             using var app = new AppRun();
@@ -168,7 +181,7 @@ namespace DraneTo.Tests
             Assert.Contains("ItsUserName = \"Alex Admin\"", output);
             Assert.Contains("ItsShowTeamNameFlag = False", output);
             Assert.Contains("ItsApplicationVersionString = \"Version 1.4.0\"", output);
-            Assert.Contains("update: version 1.5.0 is available (this is 1.4.0)", output);
+            Assert.Contains("update: version 1.5.0 is available (this is 1.4.0)", output.Split("> menu Check for Updates…")[1]);
         }
     }
 }

@@ -47,9 +47,10 @@ namespace DraneTo.Tests
         public string Defaults => File.ReadAllText(Path.Combine(Folder, "defaults.json"));
 
         /// <summary>
-        /// Runs the app with the commands on standard input (quit is added) and answers what it printed
+        /// Runs the app with the commands on standard input (quit is added) and answers what it printed;
+        /// when given, between runs once the script's commands are done, and the commands in then follow
         /// </summary>
-        public string Run(string script)
+        public string Run(string script, Action between = null, string then = "")
         {
             string app = Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "DraneTo.Tests"), "003_DraneToMac"), "DraneTo.Mac.dll");
             var start = new ProcessStartInfo("dotnet", $"\"{app}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -60,13 +61,24 @@ namespace DraneTo.Tests
             start.Environment["DRANETO_DEVICE_FILE"] = DeviceFile;
             start.Environment["DRANETO_SUFEEDURL"] = itsUrl + "/appcast.xml";
             using var process = Process.Start(start);
-            process.StandardInput.Write(script + "quit\n");
-            process.StandardInput.Close();
             process.ErrorDataReceived += (sender, e) => { };
             process.BeginErrorReadLine();
-            string output = process.StandardOutput.ReadToEnd();
+            var output = new StringBuilder();
+            process.StandardInput.Write(script);
+            if (between != null)
+            {
+                process.StandardInput.Write("sleep 0\n");
+                for (string line; (line = process.StandardOutput.ReadLine()) != null && line != "> sleep 0";)
+                {
+                    output.AppendLine(line);
+                }
+                between();
+            }
+            process.StandardInput.Write(then + "quit\n");
+            process.StandardInput.Close();
+            output.Append(process.StandardOutput.ReadToEnd());
             process.WaitForExit(60000);
-            return output;
+            return output.ToString();
         }
 
         public void Dispose()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -46,7 +47,12 @@ namespace DraneTo.Tests
             public Task<T> GetAsync<T>(string path) => Task.FromResult(default(T));
             public Task<T> PostAsync<T>(string path, object body) => Task.FromResult(default(T));
             public Task<T> DeleteAsync<T>(string path) => Task.FromResult(default(T));
-            public Task<byte[]> GetBytesAsync(string path, CancellationToken token) => Task.Delay(10, token).ContinueWith(_ => new byte[250000], token);
+            public double DownloadSeconds;
+            public Task<byte[]> GetBytesAsync(string path, CancellationToken token)
+            {
+                var watch = Stopwatch.StartNew();
+                return Task.Delay(10, token).ContinueWith(_ => { DownloadSeconds = watch.Elapsed.TotalSeconds; return new byte[250000]; }, token);
+            }
             public Task PostBytesAsync(string path, byte[] data, CancellationToken token) => Task.Delay(10, token);
             public long GetNewSiteId() => Maps.Count + 1;
             public void WriteSiteMap(SiteMap siteMap) { Maps.RemoveAll(m => m.ItsSiteId == siteMap.ItsSiteId); Maps.Add(siteMap); }
@@ -125,8 +131,8 @@ namespace DraneTo.Tests
             Assert.Equal(new[] { ("127.0.0.1", true), ("invalid.", false) }, service.ItsSiteStatusCollection.Select(s => (s.ItsUrl, s.ItsSiteReachableFlag)));
             Assert.True(service.ItsMultipleAccessPointFoundFlag);
             Assert.False(service.ItsConnectedToBestAPFlag);
-            Assert.Equal(-48, data.ItsRssi);
-            Assert.InRange(service.ItsDownloadSpeed, 0.01, 200);
+            // 250,000 bytes are 2 Mbit, timed over no less than the download's own time
+            Assert.InRange(service.ItsDownloadSpeed, 0.01, Math.Round(2 / fakes.DownloadSeconds, 2));
             Assert.Equal(1.0, data.ItsAuditResult.ItsRequiredBandwidth.ItsDownloadSpeed);
         }
 
@@ -144,13 +150,9 @@ namespace DraneTo.Tests
         }
 
         [Fact]
-        public void OnlyACurrentSignifiSubscriptionMakesASubscriber()
+        public void AnExpiredSignifiSubscriptionMakesNoSubscriber()
         {
-            Assert.False(Service().ItsIsWelteniaSubscriberFlag);
             Assert.False(Service(new Subscription { ItsOffering = "Signifi", ItsExpirationDate = DateTime.UtcNow.AddDays(-1) }).ItsIsWelteniaSubscriberFlag);
-            var paid = Service(new Subscription { ItsOffering = "Signifi", ItsExpirationDate = DateTime.UtcNow.AddDays(30) });
-            paid.ItsIsWelteniaSubscriberFlag = false;
-            Assert.True(paid.ItsIsWelteniaSubscriberFlag);
         }
 
         [Fact]

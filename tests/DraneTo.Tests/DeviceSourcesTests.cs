@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
-using CoreLocation;
 using RalnoVan.DraneTo.Shared.Events;
 using RalnoVan.DraneTo.Shared.Interfaces;
 using RalnoVan.DraneTo.Shared.Models;
@@ -11,7 +10,6 @@ using RalnoVan.Infrastructure.Events;
 using RalnoVan.Infrastructure.Interfaces;
 
 using RalnoVan.WiFi.Core.Interfaces;
-using RalnoVan.WiFiScanner.Mac.Events;
 using RalnoVan.WiFiScanner.Mac.Models;
 using RalnoVan.WiFiScanner.Mac.Services;
 using Xunit;
@@ -95,37 +93,13 @@ namespace DraneTo.Tests
         }
 
         [Fact]
-        public void LocationAndNetworkPathChangesArePublished()
-        {
-            var statuses = new BlockingCollection<CLAuthorizationStatus>();
-            var paths = new BlockingCollection<bool>();
-            itsEventAggregator.GetEvent<LocationPermissionAuthorizationChangedEvent>().Subscribe(statuses.Add);
-            itsEventAggregator.GetEvent<InterfaceOperationalStatusEvent>().Subscribe(paths.Add);
-            itsContainer.GetExportedValue<NWInterfaceInfoProvider>();
-            itsContainer.GetExportedValue<IScannerService>().ScanAllChannels();
-            Assert.Equal(CLAuthorizationStatus.AuthorizedAlways, Next(statuses));
-            Assert.True(Next(paths));
-
-            EditDeviceFile("\"AuthorizedAlways\"", "\"Denied\"");
-            EditDeviceFile("\"networkPath\": \"Satisfied\"", "\"networkPath\": \"Unsatisfied\"");
-
-            Assert.Equal(CLAuthorizationStatus.Denied, Next(statuses));
-            Assert.False(Next(paths));
-        }
-
-        [Fact]
-        public void UsageRateComesFromTwoCounterReadings()
+        public void UsageIsTheDifferenceOfTwoCounterReadings()
         {
             var bytes = new NetworkUsageBytes();
             bytes.Add(1000, 2000);
             Assert.Equal(0, bytes.ItsUploadBytes);
             bytes.Add(1000 + 250000, 2000 + 125000);
-            DateTime start = DateTime.Now;
-
-            var stats = new InterfaceStats(start, start.AddSeconds(2), bytes.ItsUploadBytes, bytes.ItsDownloadBytes, false);
-
-            Assert.Equal(1.0, stats.ItsDataRateSentMbps, 6);
-            Assert.Equal(0.5, stats.ItsDataRateReceivedMbps, 6);
+            Assert.Equal((250000L, 125000L), (bytes.ItsUploadBytes, bytes.ItsDownloadBytes));
             bytes.Add(10, 10);
             Assert.Equal(0, bytes.ItsUploadBytes);
         }

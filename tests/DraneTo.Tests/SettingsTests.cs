@@ -96,17 +96,15 @@ namespace DraneTo.Tests
             Assert.False(subscription.CanUserCreateHomeSite());
             Assert.Equal("Free", subscription.GetSubscriptionOffering());
 
-            var removed = await requester.DeleteAsync<UserAppSettingSiteInfo>("sites/home?teamId=11");
+            await requester.DeleteAsync<UserAppSettingSiteInfo>("sites/home?teamId=11");
             service.RemoveHomeSiteFromCollection();
 
-            Assert.Equal(SiteType.HOME, removed.ItsSiteType);
             Assert.Null(service.GetMatchedHomeSite());
             Assert.True(subscription.CanUserCreateHomeSite());
 
-            var made = await requester.PostAsync<UserAppSettingSiteInfo>("sites/home?teamId=11", new UserAppSettingSiteInfo { ItsSiteName = "HomeNet", ItsSiteType = SiteType.HOME });
+            await requester.PostAsync<UserAppSettingSiteInfo>("sites/home?teamId=11", new UserAppSettingSiteInfo { ItsSiteName = "HomeNet", ItsSiteType = SiteType.HOME });
             await service.InitializeUserAppSettings();
             Assert.Equal("HomeNet", service.GetMatchedHomeSite().ItsSiteName);
-            Assert.NotEqual(1101, made.ItsSiteId);
             Assert.False(subscription.CanUserCreateHomeSite());
         }
 

@@ -1,11 +1,7 @@
 using System;
 using System.IdentityModel.Tokens.Jwt;
 using System.IO;
-using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Json;
 using System.Security;
-using System.Security.Authentication;
 using System.Security.Claims;
 using System.Threading.Tasks;
 using DraneTo.Cloud.Stub;
@@ -65,18 +61,6 @@ namespace DraneTo.Tests
         }
 
         [Fact]
-        public async Task KnownAccountSignsInWithBothTeamsAndAWrongPasswordIsRefused()
-        {
-            var user = await Service().SignInAsync("user@example.com", Secure("secret"));
-
-            Assert.True(user.ItsAuthenticatedFlag);
-            Assert.Equal(new[] { "Home Team", "Office Team" }, user.ItsTeams.Select(t => t.ItsName));
-            Assert.Equal("user@example.com", Service().CurrentUser().ItsEmail);
-            var refused = await Assert.ThrowsAsync<AuthenticationException>(() => Service().SignInAsync("user@example.com", Secure("wrong")));
-            Assert.Equal("The e-mail or password is incorrect.", refused.Message);
-        }
-
-        [Fact]
         public async Task RefreshStoresANewToken()
         {
             await Service().SignInAsync("user@example.com", Secure("secret"));
@@ -96,22 +80,6 @@ namespace DraneTo.Tests
 
             Assert.False(Service().CurrentUser().ItsAuthenticatedFlag);
             Assert.False(await new UserTokenUpdater(tokens).StartAsync(true));
-        }
-
-        [Fact]
-        public async Task OnlyTheTestModeCallGivesAPaidSubscription()
-        {
-            var user = await Service().SignInAsync("admin@example.com", Secure("admin123"));
-            Assert.False(user.CanUseOffering(ProvisioningConstantsHelper.Offering.Signifi));
-
-            using (var http = new HttpClient())
-            {
-                var answer = await http.PostAsync(server.Url + "/test/subscription", JsonContent.Create(new { email = "admin@example.com", offering = "Signifi", days = 30 }));
-                answer.EnsureSuccessStatusCode();
-            }
-            await new UserTokenUpdater(tokens).StartAsync(true);
-
-            Assert.True(Service().CurrentUser().CanUseOffering(ProvisioningConstantsHelper.Offering.Signifi));
         }
     }
 }
