@@ -5,7 +5,6 @@ namespace RalnoVan.Infrastructure.Enums
     /// </summary>
     public enum PlatformEnvironmentType
     {
-        Windows,
         Unix
     }
 }

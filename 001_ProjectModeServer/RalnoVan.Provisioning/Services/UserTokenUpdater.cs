@@ -45,11 +45,6 @@ namespace RalnoVan.Provisioning.Services
             itsTokenRepository = tokenRepository ?? throw new ArgumentNullException(nameof(tokenRepository));
         }
 
-        public UserTokenUpdater(ITokenRepository tokenRepository, AuthServer authServer) : this(tokenRepository)
-        {
-            itsAuthServer = authServer;
-        }
-
         #endregion
 
         #region Methods

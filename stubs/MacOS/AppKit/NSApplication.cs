@@ -1,5 +1,4 @@
 // Stand-in for macOS AppKit NSApplication (Xamarin.Mac binding): only what DraneTo calls.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -115,10 +114,6 @@ namespace AppKit
     public class NSApplicationDelegate : NSObject
     {
         public NSApplicationDelegate()
-        {
-        }
-
-        protected internal NSApplicationDelegate(IntPtr handle) : base(handle)
         {
         }
 

@@ -17,10 +17,6 @@ namespace AppKit
         {
         }
 
-        public NSButton(NSCoder coder) : base(coder)
-        {
-        }
-
         public virtual string Title
         {
             get => title;

@@ -25,9 +25,6 @@ namespace AppKit
 
         public static NSColor FromRgb(int red, int green, int blue) => new NSColor(red / 255.0, green / 255.0, blue / 255.0, 1);
 
-        public static NSColor FromRgba(int red, int green, int blue, int alpha) =>
-            new NSColor(red / 255.0, green / 255.0, blue / 255.0, alpha / 255.0);
-
         /// <summary>A colour of the app's asset catalog; there is none here, so it is a named mid grey.</summary>
         public static NSColor FromName(string name) => new NSColor(0.5, 0.5, 0.5, 1, name);
 

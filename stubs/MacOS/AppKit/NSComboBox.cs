@@ -15,14 +15,6 @@ namespace AppKit
         {
         }
 
-        protected internal NSComboBox(IntPtr handle) : base(handle)
-        {
-        }
-
-        public NSComboBox(NSCoder coder) : base(coder)
-        {
-        }
-
         public virtual NSComboBoxDataSource DataSource { get; set; }
 
         public virtual nint Count => DataSource != null ? DataSource.ItemCount(this) : Items.Count;
@@ -72,10 +64,6 @@ namespace AppKit
     public class NSComboBoxDataSource : NSObject
     {
         public NSComboBoxDataSource()
-        {
-        }
-
-        protected internal NSComboBoxDataSource(IntPtr handle) : base(handle)
         {
         }
 

@@ -45,9 +45,6 @@ namespace AppKit
 
             return InterfaceBuilder.Instantiate(Document, element) as NSObject;
         }
-
-        public NSObject InstantiateInitialController() =>
-            InterfaceBuilder.Instantiate(Document, Document.Element(Document.Root.Attribute("initialViewController")?.Value)) as NSObject;
     }
 
     public class NSStoryboardSegue : NSObject
@@ -57,10 +54,6 @@ namespace AppKit
             Identifier = identifier;
             SourceController = sourceController;
             DestinationController = destinationController;
-        }
-
-        protected internal NSStoryboardSegue(IntPtr handle) : base(handle)
-        {
         }
 
         public string Identifier { get; internal set; }

@@ -15,10 +15,6 @@ namespace AppKit
         {
         }
 
-        public NSTextField(NSCoder coder) : base(coder)
-        {
-        }
-
         public virtual NSColor TextColor { get; set; }
 
         public virtual nfloat PreferredMaxLayoutWidth { get; set; }
@@ -34,23 +30,11 @@ namespace AppKit
         public NSSecureTextField()
         {
         }
-
-        protected internal NSSecureTextField(IntPtr handle) : base(handle)
-        {
-        }
-
-        public NSSecureTextField(NSCoder coder) : base(coder)
-        {
-        }
     }
 
     public class NSCell : NSObject
     {
         NSAttributedString attributedStringValue = new NSAttributedString(string.Empty);
-
-        public NSCell()
-        {
-        }
 
         protected internal NSCell(IntPtr handle) : base(handle)
         {
@@ -69,10 +53,6 @@ namespace AppKit
 
     public class NSTextFieldCell : NSCell
     {
-        public NSTextFieldCell()
-        {
-        }
-
         protected internal NSTextFieldCell(IntPtr handle) : base(handle)
         {
         }
@@ -80,10 +60,6 @@ namespace AppKit
 
     public class NSSecureTextFieldCell : NSTextFieldCell
     {
-        public NSSecureTextFieldCell()
-        {
-        }
-
         protected internal NSSecureTextFieldCell(IntPtr handle) : base(handle)
         {
         }
@@ -92,10 +68,6 @@ namespace AppKit
     public class NSButtonCell : NSCell
     {
         NSAttributedString attributedTitle = new NSAttributedString(string.Empty);
-
-        public NSButtonCell()
-        {
-        }
 
         protected internal NSButtonCell(IntPtr handle) : base(handle)
         {

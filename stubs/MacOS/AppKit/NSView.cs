@@ -53,8 +53,6 @@ namespace AppKit
 
         public virtual NSViewResizingMask AutoresizingMask { get; set; }
 
-        public virtual NSView[] Subviews => subviews.ToArray();
-
         public virtual NSView Superview { get; private set; }
 
         public virtual NSWindow Window
@@ -166,10 +164,6 @@ namespace AppKit
         {
         }
 
-        public NSControl(NSCoder coder) : base(coder)
-        {
-        }
-
         public virtual string StringValue
         {
             get => stringValue;
@@ -203,8 +197,6 @@ namespace AppKit
         /// <summary>Raised when the control sends its action (a click).</summary>
         public event EventHandler Activated;
 
-        internal bool HasActivatedHandlers => Activated != null;
-
         internal void RaiseActivated() => Activated?.Invoke(this, EventArgs.Empty);
     }
 
@@ -215,10 +207,6 @@ namespace AppKit
         }
 
         protected internal NSBox(IntPtr handle) : base(handle)
-        {
-        }
-
-        public NSBox(NSCoder coder) : base(coder)
         {
         }
 
@@ -234,10 +222,6 @@ namespace AppKit
         }
 
         public NSProgressIndicator(CGRect frameRect) : base(frameRect)
-        {
-        }
-
-        protected internal NSProgressIndicator(IntPtr handle) : base(handle)
         {
         }
 

@@ -186,23 +186,5 @@ namespace AppKit
             _ = viewController.View;
             Appearance.Update();
         }
-
-        public virtual void DismissViewController(NSViewController viewController)
-        {
-            if (viewController == null)
-            {
-                return;
-            }
-
-            var presenter = Sheets.Contains(viewController) ? this : viewController.PresentingViewController;
-            if (presenter == null)
-            {
-                return;
-            }
-
-            presenter.Sheets.Remove(viewController);
-            viewController.PresentingViewController = null;
-            Appearance.Update();
-        }
     }
 }

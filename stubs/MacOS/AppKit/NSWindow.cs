@@ -94,16 +94,7 @@ namespace AppKit
         /// <summary>The storyboard scene this controller came from (its window is made from it).</summary>
         internal InterfaceBuilderScene Scene;
 
-        public NSWindowController()
-        {
-        }
-
         protected internal NSWindowController(IntPtr handle) : base(handle)
-        {
-        }
-
-        [Export("initWithCoder:")]
-        public NSWindowController(NSCoder coder) : base(coder)
         {
         }
 

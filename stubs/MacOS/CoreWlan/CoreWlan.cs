@@ -7,13 +7,6 @@ using MacOSStandIn;
 
 namespace CoreWlan
 {
-    public enum CWChannelBand
-    {
-        Unknown = 0,
-        TwoGHz = 1,
-        FiveGHz = 2
-    }
-
     public enum CWSecurity
     {
         None = 0,
@@ -30,8 +23,6 @@ namespace CoreWlan
     public class CWChannel
     {
         public nint ChannelNumber { get; internal set; }
-
-        public CWChannelBand ChannelBand => ChannelNumber > 14 ? CWChannelBand.FiveGHz : ChannelNumber > 0 ? CWChannelBand.TwoGHz : CWChannelBand.Unknown;
     }
 
     /// <summary>A network seen by a scan: one access point (BSSID) of an SSID.</summary>
@@ -86,8 +77,6 @@ namespace CoreWlan
 
         public nint RssiValue => Connected is JsonElement c ? (nint)DeviceFile.Number (c, "rssi") : 0;
 
-        public nint NoiseMeasurement => Connected is JsonElement c ? (nint)DeviceFile.Number (c, "noise") : 0;
-
         public double TransmitRate => Connected is JsonElement c ? DeviceFile.Number (c, "transmitRate") : 0;
 
         public CWChannel WlanChannel => Connected is JsonElement c ? new CWChannel { ChannelNumber = (nint)DeviceFile.Number (c, "channel") } : null;
@@ -111,7 +100,5 @@ namespace CoreWlan
         /// <summary>The default Wi-Fi interface, or null when the device has none.</summary>
         public CWInterface MainInterface =>
             DeviceFile.Get (DeviceFile.Root, "wifi") is JsonElement wifi ? new CWInterface (DeviceFile.String (wifi, "interface") ?? "en0") : null;
-
-        public CWInterface[] Interfaces => MainInterface is CWInterface main ? new[] { main } : new CWInterface[0];
     }
 }

@@ -7,12 +7,9 @@ namespace Foundation
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
     public sealed class RegisterAttribute : Attribute
     {
-        public RegisterAttribute() { }
         public RegisterAttribute(string name) { Name = name; }
-        public RegisterAttribute(string name, bool isWrapper) { Name = name; IsWrapper = isWrapper; }
 
         public string Name { get; set; }
-        public bool IsWrapper { get; set; }
     }
 
     /// <summary>Exposes a member to Objective-C under a selector: key-value coding and bindings read it by that name.</summary>
@@ -30,14 +27,12 @@ namespace Foundation
     public sealed class OutletAttribute : ExportAttribute
     {
         public OutletAttribute() { }
-        public OutletAttribute(string name) : base(name) { }
     }
 
     /// <summary>A method that a control's action in a storyboard or xib calls, by selector.</summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public sealed class ActionAttribute : ExportAttribute
     {
-        public ActionAttribute() { }
         public ActionAttribute(string selector) : base(selector) { }
     }
 }

@@ -24,8 +24,6 @@ namespace Foundation
         static long lastWorkTicks;
         static int pendingAsyncOperations;
 
-        internal static bool IsRunning => running;
-
         /// <summary>True on the main thread, and on any thread while no main thread is known yet.</summary>
         internal static bool IsMainThread => mainThread == null || Thread.CurrentThread == mainThread;
 

@@ -16,7 +16,6 @@ namespace Foundation
         }
 
         public NSNumber(bool value) : this((object)value) { }
-        public NSNumber(int value) : this((object)value) { }
         public NSNumber(long value) : this((object)value) { }
         public NSNumber(double value) : this((object)value) { }
 
@@ -30,10 +29,7 @@ namespace Foundation
         };
 
         public bool BoolValue => Raw is bool flag ? flag : Convert.ToDouble(Plain, CultureInfo.InvariantCulture) != 0;
-        public int Int32Value => Convert.ToInt32(Number, CultureInfo.InvariantCulture);
         public long Int64Value => Convert.ToInt64(Number, CultureInfo.InvariantCulture);
-        public ulong UInt64Value => Convert.ToUInt64(Number, CultureInfo.InvariantCulture);
-        public nint NIntValue => (nint)Int64Value;
         public double DoubleValue => Convert.ToDouble(Number, CultureInfo.InvariantCulture);
 
         object Number => Raw is bool flag ? (flag ? 1 : 0) : Plain;

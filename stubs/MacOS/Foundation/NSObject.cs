@@ -44,8 +44,6 @@ namespace Foundation
 
         public virtual NSObject ValueForKey(NSString key) => FromObject(GetValueForKey(key?.ToString()));
 
-        public virtual NSObject ValueForKeyPath(NSString keyPath) => FromObject(KeyValueCoding.GetPath(this, keyPath?.ToString()));
-
         public virtual void SetValueForKey(NSObject value, NSString key) => SetValueForKeyCore(key?.ToString(), value);
 
         /// <summary>The plain C# value behind a key (NSDictionary and NSUserDefaults keep their own).</summary>

@@ -12,8 +12,6 @@ namespace Foundation
 
         public static implicit operator string(NSString str) => str?.Text;
 
-        public static explicit operator NSString(string str) => str == null ? null : new NSString(str);
-
         public override string ToString() => Text;
 
         public override bool Equals(object obj) => obj is NSString other && other.Text == Text;

@@ -25,9 +25,6 @@ namespace Foundation
         public static NSTimer CreateRepeatingScheduledTimer(double seconds, Action<NSTimer> block) =>
             new NSTimer(seconds, true, block);
 
-        public static NSTimer CreateScheduledTimer(double seconds, Action<NSTimer> block) =>
-            new NSTimer(seconds, false, block);
-
         public void Invalidate()
         {
             valid = false;
@@ -44,10 +41,6 @@ namespace Foundation
             if (repeats)
             {
                 NextFire = Math.Max(NextFire + interval, now);
-            }
-            else
-            {
-                Invalidate();
             }
 
             MainQueue.RunSafely(() => action?.Invoke(this), "timer");

@@ -45,21 +45,6 @@ namespace Foundation
 
         internal override void SetValueForKeyCore(string key, object value) => Set(key, FromObject(value));
 
-        public string StringForKey(string defaultName) => Get(defaultName)?.ToString();
-
-        public bool BoolForKey(string defaultName) => Get(defaultName) switch
-        {
-            NSNumber number => number.BoolValue,
-            NSString text => NSNumber.ParseBool(text),
-            _ => false,
-        };
-
-        public void SetString(string value, string defaultName) => Set(defaultName, value == null ? null : new NSString(value));
-
-        public void SetBool(bool value, string defaultName) => Set(defaultName, new NSNumber(value));
-
-        public void RemoveObject(string defaultName) => Set(defaultName, null);
-
         public bool Synchronize()
         {
             lock (gate)

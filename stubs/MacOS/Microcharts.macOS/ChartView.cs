@@ -1,5 +1,4 @@
 // Stand-in for Microcharts.macOS: only what DraneTo calls.
-using System;
 using Microcharts;
 using SkiaSharp.Views.Mac;
 
@@ -9,10 +8,6 @@ namespace Microcharts.macOS
     public class ChartView : SKCanvasView
     {
         public ChartView()
-        {
-        }
-
-        protected internal ChartView(IntPtr handle) : base(handle)
         {
         }
 

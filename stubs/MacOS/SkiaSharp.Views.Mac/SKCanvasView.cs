@@ -1,5 +1,4 @@
 // Stand-in for SkiaSharp.Views.Mac: only what DraneTo calls (the real SkiaSharp package gives SKColor and SKSize).
-using System;
 using AppKit;
 using CoreGraphics;
 using SkiaSharp;
@@ -10,10 +9,6 @@ namespace SkiaSharp.Views.Mac
     public class SKCanvasView : NSView
     {
         public SKCanvasView()
-        {
-        }
-
-        protected internal SKCanvasView(IntPtr handle) : base(handle)
         {
         }
 

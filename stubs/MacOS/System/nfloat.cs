@@ -12,24 +12,14 @@ namespace System
         public static implicit operator nfloat(double value) => new nfloat(value);
         public static implicit operator nfloat(float value) => new nfloat(value);
         public static implicit operator nfloat(int value) => new nfloat(value);
-        public static implicit operator nfloat(long value) => new nfloat(value);
         public static implicit operator double(nfloat value) => value.Value;
         public static explicit operator float(nfloat value) => (float)value.Value;
-        public static explicit operator int(nfloat value) => (int)value.Value;
-        public static explicit operator long(nfloat value) => (long)value.Value;
 
         public static nfloat operator +(nfloat a, nfloat b) => new nfloat(a.Value + b.Value);
         public static nfloat operator -(nfloat a, nfloat b) => new nfloat(a.Value - b.Value);
         public static nfloat operator *(nfloat a, nfloat b) => new nfloat(a.Value * b.Value);
         public static nfloat operator /(nfloat a, nfloat b) => new nfloat(a.Value / b.Value);
-        public static nfloat operator %(nfloat a, nfloat b) => new nfloat(a.Value % b.Value);
-        public static nfloat operator -(nfloat a) => new nfloat(-a.Value);
-        public static nfloat operator +(nfloat a) => a;
 
-        public static bool operator ==(nfloat a, nfloat b) => a.Value == b.Value;
-        public static bool operator !=(nfloat a, nfloat b) => a.Value != b.Value;
-        public static bool operator <(nfloat a, nfloat b) => a.Value < b.Value;
-        public static bool operator >(nfloat a, nfloat b) => a.Value > b.Value;
         public static bool operator <=(nfloat a, nfloat b) => a.Value <= b.Value;
         public static bool operator >=(nfloat a, nfloat b) => a.Value >= b.Value;
 

@@ -5,7 +5,5 @@ namespace RalnoVan.WiFi.Core.Enums
     /// </summary>
     public enum WiFiConnectionState
     {
-        Disconnected,
-        Connected
     }
 }
