@@ -17,15 +17,14 @@ using Microsoft.Extensions.Logging;
 namespace DraneTo.Cloud.Stub
 {
     /// <summary>
-    /// Starts the stand-in server: <c>dotnet run --project stubs/Cloud -- --port 5080 [--test-mode] [--data DIR]</c>
-    /// (the port may also come from DRANETO_CLOUD_PORT; default 5080)
+    /// Starts the stand-in server: <c>dotnet run --project stubs/Cloud -- --port 5080 [--test-mode]</c>
+    /// (default 5080)
     /// </summary>
     public static class CloudServer
     {
         #region Constants
 
         public const int DefaultPort = 5080;
-        public const string PortVariable = "DRANETO_CLOUD_PORT";
 
         #endregion
 
@@ -35,9 +34,8 @@ namespace DraneTo.Cloud.Stub
         {
             int port = DefaultPort;
             bool testMode = false;
-            string dataFolder = null;
 
-            string portText = Environment.GetEnvironmentVariable(PortVariable);
+            string portText = null;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -48,11 +46,8 @@ namespace DraneTo.Cloud.Stub
                     case "--test-mode":
                         testMode = true;
                         break;
-                    case "--data" when i + 1 < args.Length:
-                        dataFolder = args[++i];
-                        break;
                     default:
-                        Console.Error.WriteLine($"Unknown argument '{args[i]}'. Use --port N, --test-mode, --data DIR.");
+                        Console.Error.WriteLine($"Unknown argument '{args[i]}'. Use --port N, --test-mode.");
                         return 2;
                 }
             }
@@ -64,7 +59,7 @@ namespace DraneTo.Cloud.Stub
                 return 2;
             }
 
-            var app = Start(port, testMode, dataFolder);
+            var app = Start(port, testMode);
             Console.WriteLine($"DraneTo cloud stand-in listening on {BaseUrl(app)}{(testMode ? " (test mode)" : string.Empty)}");
             app.WaitForShutdown();
             return 0;

@@ -6,7 +6,7 @@ namespace AppKit
 {
     /// <summary>
     /// A controller is on screen when its view is in a shown window (as the content, a child's
-    /// view inside it, or a sheet). When that changes, ViewWillAppear, ViewDidLayout and
+    /// view inside it). When that changes, ViewWillAppear, ViewDidLayout and
     /// ViewDidAppear (or ViewWillDisappear and ViewDidDisappear) run, on the main thread.
     /// </summary>
     internal static class Appearance
@@ -94,29 +94,6 @@ namespace AppKit
             {
                 Collect(child, root, into);
             }
-
-            foreach (var sheet in controller.Sheets.ToArray())
-            {
-                if (sheet.IsViewLoaded)
-                {
-                    Collect(sheet, sheet.View.Root, into);
-                }
-            }
-        }
-
-        /// <summary>The controllers on screen now, parents before children.</summary>
-        internal static List<NSViewController> Current()
-        {
-            var now = new List<NSViewController>();
-            foreach (var window in NSApplication.SharedApplication.DangerousWindows)
-            {
-                if (window.IsVisible && window.ContentView != null)
-                {
-                    Collect(window.ContentViewController, window.ContentView, now);
-                }
-            }
-
-            return now;
         }
     }
 }

@@ -183,21 +183,11 @@ namespace AppKit
                     {
                         control.Enabled = enabled;
                     }
-                    else if (target is NSMenuItem enabledItem)
-                    {
-                        enabledItem.Enabled = enabled;
-                    }
 
                     break;
                 case "value":
                     switch (target)
                     {
-                        case NSButton button:
-                            button.State = NSValueTransformer.IsTrue(value) ? NSCellStateValue.On : NSCellStateValue.Off;
-                            break;
-                        case NSProgressIndicator progress:
-                            progress.DoubleValue = value is NSNumber number ? number.DoubleValue : 0;
-                            break;
                         case NSTextField textField when value is NSAttributedString attributed:
                             textField.AttributedStringValue = attributed;
                             break;
@@ -213,29 +203,14 @@ namespace AppKit
                         case NSButton button:
                             button.Title = value?.ToString() ?? string.Empty;
                             break;
-                        case NSBox box:
-                            box.Title = value?.ToString() ?? string.Empty;
-                            break;
-                        case NSMenuItem item:
-                            item.Title = value?.ToString() ?? string.Empty;
-                            break;
                     }
 
                     break;
                 case "attributedStringValue" when target is NSTextField textField:
                     textField.AttributedStringValue = value as NSAttributedString ?? new NSAttributedString(value?.ToString() ?? string.Empty);
                     break;
-                case "attributedTitle" when target is NSButton button:
-                    button.AttributedTitle = value as NSAttributedString ?? new NSAttributedString(value?.ToString() ?? string.Empty);
-                    break;
                 case "textColor" when target is NSTextField textField:
                     textField.TextColor = value as NSColor;
-                    break;
-                case "contentTintColor" when target is NSButton button:
-                    button.ContentTintColor = value as NSColor;
-                    break;
-                case "font" when target is NSControl fontControl:
-                    fontControl.Font = value as NSFont;
                     break;
                 case "animate" when target is NSProgressIndicator progress:
                     progress.Animating = NSValueTransformer.IsTrue(value);

@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using Foundation;
-using ObjCRuntime;
 
 namespace AppKit
 {
@@ -125,75 +124,16 @@ namespace AppKit
                 }
             }
 
-            if (application.Delegate == null)
-            {
-                application.Delegate = MakeDelegateFromEntryAssembly();
-            }
-
             var willFinish = new NSNotification("NSApplicationWillFinishLaunchingNotification");
             if (application.Delegate != null)
             {
                 InterfaceBuilder.Lifecycle(application.Delegate, "WillFinishLaunching", () => application.Delegate.WillFinishLaunching(willFinish));
             }
 
-            var initial = mainStoryboard?.Root.Attribute("initialViewController")?.Value;
-            if (initial != null)
-            {
-                InterfaceBuilder.Lifecycle(application, "showing the initial controller", () =>
-                {
-                    switch (InterfaceBuilder.Instantiate(mainStoryboard, mainStoryboard.Element(initial)))
-                    {
-                        case NSWindowController windowController:
-                            windowController.ShowWindow(application);
-                            break;
-                        case NSViewController viewController:
-                            var window = new NSWindow { Title = viewController.Title ?? string.Empty };
-                            window.ContentViewController = viewController;
-                            window.MakeKeyAndOrderFront(application);
-                            break;
-                    }
-                });
-            }
-
             var didFinish = new NSNotification("NSApplicationDidFinishLaunchingNotification");
             if (application.Delegate != null)
             {
                 InterfaceBuilder.Lifecycle(application.Delegate, "DidFinishLaunching", () => application.Delegate.DidFinishLaunching(didFinish));
-            }
-        }
-
-        static NSApplicationDelegate MakeDelegateFromEntryAssembly()
-        {
-            var entry = Assembly.GetEntryAssembly();
-            if (entry == null)
-            {
-                return null;
-            }
-
-            Type[] types;
-            try
-            {
-                types = entry.GetTypes();
-            }
-            catch (ReflectionTypeLoadException exception)
-            {
-                types = exception.Types.Where(type => type != null).ToArray();
-            }
-
-            var type = types.FirstOrDefault(candidate => typeof(NSApplicationDelegate).IsAssignableFrom(candidate) && !candidate.IsAbstract);
-            if (type == null)
-            {
-                return null;
-            }
-
-            try
-            {
-                return (NSApplicationDelegate)Registrar.Create(type);
-            }
-            catch (Exception exception)
-            {
-                MainQueue.ReportException($"making the application delegate {type.Name}", exception);
-                return null;
             }
         }
 
@@ -431,12 +371,6 @@ namespace AppKit
             {
                 PrintController(child, indent, true, printed);
             }
-
-            foreach (var sheet in controller.Sheets.ToArray())
-            {
-                Print(indent, $"sheet {sheet.GetType().Name}");
-                PrintController(sheet, indent + 2, false, printed);
-            }
         }
 
         static void PrintView(NSView view, int indent, NSViewController owner, HashSet<NSViewController> printed)
@@ -654,7 +588,7 @@ namespace AppKit
 
         #region type and click
 
-        /// <summary>Every view in a window on screen (content and sheets).</summary>
+        /// <summary>Every view in a window on screen.</summary>
         static List<NSView> ViewsOnScreen()
         {
             var views = new List<NSView>();
@@ -663,17 +597,6 @@ namespace AppKit
                 if (window.IsVisible && window.ContentView != null)
                 {
                     AddTree(window.ContentView, views);
-                }
-            }
-
-            foreach (var controller in Appearance.Current())
-            {
-                foreach (var sheet in controller.Sheets.ToArray())
-                {
-                    if (sheet.IsViewLoaded)
-                    {
-                        AddTree(sheet.View, views);
-                    }
                 }
             }
 
@@ -801,30 +724,6 @@ namespace AppKit
             }
 
             button.RaiseActivated();
-
-            var segue = button.Ib?.TriggeredSegue;
-            if (segue != null)
-            {
-                var source = OwnerOf(button);
-                var identifier = segue.Attribute("identifier")?.Value ?? string.Empty;
-                if (source == null || source.ShouldPerformSegue(identifier, button))
-                {
-                    InterfaceBuilder.Perform(button.Ib.Scene.Document, segue, source, button);
-                }
-            }
-        }
-
-        static NSViewController OwnerOf(NSView view)
-        {
-            for (var current = view; current != null; current = current.Superview)
-            {
-                if (current.OwnerController != null)
-                {
-                    return current.OwnerController;
-                }
-            }
-
-            return null;
         }
 
         #endregion

@@ -21,15 +21,8 @@ namespace AppKit
         internal string Placeholder;
         internal string ActionSelector;
         internal object ActionTarget;
-        internal XElement TriggeredSegue;
         internal InterfaceBuilderScene Scene;
         internal readonly List<Binding> Bindings = new List<Binding>();
-    }
-
-    /// <summary>The "First Responder" placeholder: an action sent to it goes up the responder chain.</summary>
-    internal sealed class FirstResponder
-    {
-        internal static readonly FirstResponder Instance = new FirstResponder();
     }
 
     /// <summary>A parsed .storyboard or .xib file.</summary>
@@ -87,7 +80,6 @@ namespace AppKit
         internal readonly Dictionary<string, object> Objects = new Dictionary<string, object>();
         readonly List<(XElement Element, object Target)> toConnect = new List<(XElement, object)>();
         readonly List<Binding> toBind = new List<Binding>();
-        readonly List<(NSView Container, XElement Segue)> toEmbed = new List<(NSView, XElement)>();
         readonly List<NSObject> made = new List<NSObject>();
 
         internal InterfaceBuilderScene(InterfaceBuilderDocument document, XElement controllerElement)
@@ -100,12 +92,6 @@ namespace AppKit
         {
             ["view"] = typeof(NSView),
             ["customView"] = typeof(NSView),
-            ["containerView"] = typeof(NSView),
-            ["imageView"] = typeof(NSView),
-            ["stackView"] = typeof(NSView),
-            ["scrollView"] = typeof(NSView),
-            ["clipView"] = typeof(NSView),
-            ["visualEffectView"] = typeof(NSView),
             ["box"] = typeof(NSBox),
             ["textField"] = typeof(NSTextField),
             ["secureTextField"] = typeof(NSSecureTextField),
@@ -114,18 +100,9 @@ namespace AppKit
             ["progressIndicator"] = typeof(NSProgressIndicator),
         };
 
-        static readonly HashSet<string> SilentOutlets = new HashSet<string>
-        {
-            "delegate", "dataSource", "nextKeyView", "initialFirstResponder", "menu", "formatter", "contentView", "documentView",
-        };
-
         static string Id(XElement element) => element.Attribute("id")?.Value;
 
         static string Attribute(XElement element, string name) => element?.Attribute(name)?.Value;
-
-        static bool IsFirstResponder(XElement element) =>
-            Id(element) == "-1" || Attribute(element, "sceneMemberID") == "firstResponder" ||
-            Attribute(element, "userLabel") == "First Responder";
 
         internal static bool IsViewElement(XElement element) => ViewElements.ContainsKey(element.Name.LocalName);
 
@@ -202,11 +179,7 @@ namespace AppKit
                     continue;
                 }
 
-                if (IsFirstResponder(element))
-                {
-                    Objects[Id(element) ?? "-1"] = FirstResponder.Instance;
-                }
-                else if (Id(element) == "-3" || element.Name.LocalName == "application")
+                if (Id(element) == "-3" || element.Name.LocalName == "application")
                 {
                     Objects[Id(element)] = NSApplication.SharedApplication;
                 }
@@ -361,16 +334,10 @@ namespace AppKit
                 return obj;
             }
 
-            var element = Document.Element(id);
-            if (element != null && IsFirstResponder(element))
-            {
-                return FirstResponder.Instance;
-            }
-
             return null;
         }
 
-        /// <summary>Sets outlets, remembers actions and segues, and prepares the bindings of everything made so far.</summary>
+        /// <summary>Sets outlets, remembers actions, and prepares the bindings of everything made so far.</summary>
         void Connect()
         {
             var pending = toConnect.ToList();
@@ -396,11 +363,11 @@ namespace AppKit
                             break;
                         case "action" when target is NSObject sender:
                             sender.Ib.ActionSelector = Attribute(connection, "selector");
-                            sender.Ib.ActionTarget = Resolve(Attribute(connection, "target")) ?? FirstResponder.Instance;
+                            sender.Ib.ActionTarget = Resolve(Attribute(connection, "target"));
                             break;
                         case "binding" when target is NSObject bound:
                             var source = Resolve(Attribute(connection, "destination"));
-                            if (source == null || source is FirstResponder)
+                            if (source == null)
                             {
                                 Warn($"binding {Attribute(connection, "name")} of {Describe(target)}: no object {Attribute(connection, "destination")} in this scene");
                                 break;
@@ -409,12 +376,6 @@ namespace AppKit
                             var transformer = Attribute(connection, "valueTransformer") ??
                                 connection.Descendants("string").FirstOrDefault(option => Attribute(option, "key") == "NSValueTransformerName")?.Value;
                             toBind.Add(new Binding(bound, Attribute(connection, "name"), source, Attribute(connection, "keyPath") ?? "self", transformer));
-                            break;
-                        case "segue" when Attribute(connection, "kind") == "embed" && target is NSView container:
-                            toEmbed.Add((container, connection));
-                            break;
-                        case "segue" when target is NSObject trigger && !(target is NSViewController) && !(target is NSWindowController):
-                            trigger.Ib.TriggeredSegue = connection;
                             break;
                     }
                 }
@@ -465,11 +426,7 @@ namespace AppKit
 
             if (set == null)
             {
-                if (!SilentOutlets.Contains(property))
-                {
-                    Warn($"{target.GetType().Name} has no outlet {property}");
-                }
-
+                Warn($"{target.GetType().Name} has no outlet {property}");
                 return;
             }
 
@@ -486,27 +443,9 @@ namespace AppKit
             }
         }
 
-        /// <summary>Starts the bindings, embeds the container views' controllers, and wakes what was made.</summary>
+        /// <summary>Starts the bindings and wakes what was made.</summary>
         void Finish(NSViewController owner)
         {
-            foreach (var (container, segueElement) in toEmbed.ToList())
-            {
-                if (owner == null)
-                {
-                    break;
-                }
-
-                if (InterfaceBuilder.Instantiate(Document, Document.Element(Attribute(segueElement, "destination"))) is NSViewController child)
-                {
-                    var segue = InterfaceBuilder.MakeSegue(segueElement, owner, child);
-                    InterfaceBuilder.Lifecycle(owner, "PrepareForSegue", () => owner.PrepareForSegue(segue, owner));
-                    owner.AddChildViewController(child);
-                    container.AddSubviewQuietly(child.View);
-                }
-            }
-
-            toEmbed.Clear();
-
             foreach (var binding in toBind.ToList())
             {
                 binding.Start();
@@ -712,21 +651,7 @@ namespace AppKit
         internal static NSStoryboardSegue MakeSegue(XElement segueElement, NSObject source, NSObject destination)
         {
             var identifier = segueElement.Attribute("identifier")?.Value;
-            var customClass = segueElement.Attribute("customClass")?.Value;
             NSStoryboardSegue segue = null;
-            var type = string.IsNullOrEmpty(customClass) ? null : Registrar.FindType(customClass);
-            if (type != null && typeof(NSStoryboardSegue).IsAssignableFrom(type))
-            {
-                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-                segue = type.GetConstructor(flags, null, new[] { typeof(string), typeof(NSObject), typeof(NSObject) }, null) != null
-                    ? (NSStoryboardSegue)Activator.CreateInstance(type, flags, null, new object[] { identifier, source, destination }, null)
-                    : (NSStoryboardSegue)Registrar.Create(type);
-            }
-            else if (!string.IsNullOrEmpty(customClass))
-            {
-                Console.Error.WriteLine($"storyboard: no NSStoryboardSegue class registered as {customClass}; using the default");
-            }
-
             segue ??= new NSStoryboardSegue(identifier, source, destination);
             segue.Identifier = identifier;
             segue.SourceController = source;
@@ -766,7 +691,7 @@ namespace AppKit
         }
 
         /// <summary>
-        /// What a segue does: a window controller's window is shown; a sheet is presented; a view
+        /// What a segue does: a window controller's window is shown; a view
         /// controller replaces the content of the source's window when the source is that content
         /// (kinds show and custom), else it is shown in a new window.
         /// </summary>
@@ -777,9 +702,6 @@ namespace AppKit
             {
                 case NSWindowController windowController:
                     windowController.ShowWindow(segue.SourceController);
-                    break;
-                case NSViewController destination when segue.Kind == "sheet" && source != null:
-                    source.PresentViewControllerAsSheet(destination);
                     break;
                 case NSViewController destination:
                     var window = source != null && source.IsViewLoaded ? source.View.Window : null;
@@ -831,66 +753,15 @@ namespace AppKit
             return null;
         }
 
-        /// <summary>The objects an action sent to the First Responder goes through, in order.</summary>
-        static IEnumerable<object> ResponderChain(NSObject sender)
-        {
-            NSWindow window = null;
-            if (sender is NSView view)
-            {
-                for (var current = view; current != null; current = current.Superview)
-                {
-                    if (current.OwnerController != null)
-                    {
-                        for (var controller = current.OwnerController; controller != null; controller = controller.ParentViewController ?? controller.PresentingViewController)
-                        {
-                            yield return controller;
-                        }
-
-                        break;
-                    }
-                }
-
-                window = view.Window;
-            }
-
-            window ??= NSApplication.SharedApplication.MainWindow;
-            if (window != null)
-            {
-                if (window.ContentViewController != null)
-                {
-                    yield return window.ContentViewController;
-                }
-
-                yield return window;
-                if (window.WindowController != null)
-                {
-                    yield return window.WindowController;
-                }
-            }
-
-            var application = NSApplication.SharedApplication;
-            yield return application;
-            if (application.Delegate != null)
-            {
-                yield return application.Delegate;
-            }
-        }
-
-        /// <summary>Sends a control's or menu item's action to its target (or up the responder chain), with it as sender.</summary>
+        /// <summary>Sends a control's or menu item's action to its target, with it as sender.</summary>
         internal static bool SendAction(NSObject sender, string selector, object target)
         {
-            var candidates = target == null || target is FirstResponder ? ResponderChain(sender) : new[] { target };
+            var candidates = new[] { target };
             foreach (var candidate in candidates)
             {
                 if (candidate is NSApplication application && selector == "terminate:")
                 {
                     application.Terminate(sender);
-                    return true;
-                }
-
-                if (candidate is NSWindow window && selector == "performClose:")
-                {
-                    window.Close();
                     return true;
                 }
 

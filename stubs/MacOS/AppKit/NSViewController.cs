@@ -15,7 +15,6 @@ namespace AppKit
     public class NSViewController : NSObject
     {
         readonly List<NSViewController> children = new List<NSViewController>();
-        internal readonly List<NSViewController> Sheets = new List<NSViewController>();
         NSView view;
         bool viewLoaded;
         readonly string nibName;
@@ -85,8 +84,6 @@ namespace AppKit
         public NSStoryboard Storyboard { get; internal set; }
 
         public NSViewController ParentViewController { get; private set; }
-
-        public NSViewController PresentingViewController { get; private set; }
 
         public NSViewController[] ChildViewControllers => children.ToArray();
 
@@ -171,19 +168,6 @@ namespace AppKit
 
             ParentViewController.children.Remove(this);
             ParentViewController = null;
-            Appearance.Update();
-        }
-
-        public virtual void PresentViewControllerAsSheet(NSViewController viewController)
-        {
-            if (viewController == null)
-            {
-                return;
-            }
-
-            viewController.PresentingViewController = this;
-            Sheets.Add(viewController);
-            _ = viewController.View;
             Appearance.Update();
         }
     }

@@ -113,18 +113,9 @@ namespace Foundation
                         return ForProperty(property);
                     }
                 }
-
-                foreach (var method in current.GetMethods(Members))
-                {
-                    if (method.GetParameters().Length == 0 && method.ReturnType != typeof(void) &&
-                        method.GetCustomAttribute<ExportAttribute>()?.Selector == key)
-                    {
-                        return new Accessor { Get = target => method.Invoke(target, null), ValueType = method.ReturnType };
-                    }
-                }
             }
 
-            // 2. A property or field of that name (key, Key, _key).
+            // 2. A property of that name (key, Key).
             var capitalised = key.Length > 0 ? char.ToUpperInvariant(key[0]) + key.Substring(1) : key;
             foreach (var name in new[] { key, capitalised })
             {
@@ -134,23 +125,6 @@ namespace Foundation
                     if (property != null && property.GetIndexParameters().Length == 0)
                     {
                         return ForProperty(property);
-                    }
-                }
-            }
-
-            foreach (var name in new[] { key, "_" + key })
-            {
-                for (var current = type; current != null; current = current.BaseType)
-                {
-                    var field = current.GetField(name, Members);
-                    if (field != null)
-                    {
-                        return new Accessor
-                        {
-                            Get = field.GetValue,
-                            Set = field.IsInitOnly ? null : field.SetValue,
-                            ValueType = field.FieldType,
-                        };
                     }
                 }
             }
@@ -201,43 +175,6 @@ namespace Foundation
             if (target == typeof(string))
             {
                 return Convert.ToString(plain, CultureInfo.InvariantCulture);
-            }
-
-            if (target == typeof(NSString))
-            {
-                return new NSString(Convert.ToString(plain, CultureInfo.InvariantCulture));
-            }
-
-            if (typeof(NSObject).IsAssignableFrom(target))
-            {
-                return NSObject.FromObject(plain);
-            }
-
-            if (target.IsEnum)
-            {
-                return plain is string name
-                    ? Enum.Parse(target, name, true)
-                    : Enum.ToObject(target, Convert.ToInt64(plain, CultureInfo.InvariantCulture));
-            }
-
-            if (target == typeof(bool) && plain is string flag)
-            {
-                return NSNumber.ParseBool(flag);
-            }
-
-            if (target == typeof(nfloat))
-            {
-                return new nfloat(Convert.ToDouble(plain, CultureInfo.InvariantCulture));
-            }
-
-            if (target == typeof(IntPtr))
-            {
-                return new IntPtr(Convert.ToInt64(plain, CultureInfo.InvariantCulture));
-            }
-
-            if (plain is Enum)
-            {
-                plain = Convert.ToInt64(plain, CultureInfo.InvariantCulture);
             }
 
             return Convert.ChangeType(plain, target, CultureInfo.InvariantCulture);

@@ -1,6 +1,5 @@
 // Stand-in for macOS Foundation NSBundle (Xamarin.Mac binding): only what DraneTo calls.
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -40,7 +39,7 @@ namespace Foundation
         public NSObject ObjectForInfoDictionary(string key) => InfoDictionary.ObjectForKey(new NSString(key));
     }
 
-    /// <summary>Apple's XML property list format: dict, key, string, true, false, integer, real, array.</summary>
+    /// <summary>Apple's XML property list format: dict, key, string, true.</summary>
     internal static class PropertyList
     {
         internal static NSObject Read(string path)
@@ -71,16 +70,8 @@ namespace Foundation
                     }
 
                     return dictionary;
-                case "array":
-                    return new NSArray(element.Elements().Select(Parse).ToArray());
                 case "true":
                     return new NSNumber(true);
-                case "false":
-                    return new NSNumber(false);
-                case "integer":
-                    return new NSNumber(long.Parse(element.Value.Trim(), CultureInfo.InvariantCulture));
-                case "real":
-                    return new NSNumber(double.Parse(element.Value.Trim(), CultureInfo.InvariantCulture));
                 default:
                     return new NSString(element.Value);
             }

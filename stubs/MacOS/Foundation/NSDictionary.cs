@@ -1,4 +1,4 @@
-// Stand-in for macOS Foundation NSDictionary and NSArray (Xamarin.Mac binding): only what DraneTo calls.
+// Stand-in for macOS Foundation NSDictionary (Xamarin.Mac binding): only what DraneTo calls.
 using System.Collections.Generic;
 
 namespace Foundation
@@ -16,15 +16,5 @@ namespace Foundation
         public override NSObject ValueForKey(NSString key) => ObjectForKey(key);
 
         internal override object GetValueForKey(string key) => ObjectForKey(new NSString(key));
-    }
-
-    public class NSArray : NSObject
-    {
-        internal readonly NSObject[] Items;
-
-        internal NSArray(NSObject[] items)
-        {
-            Items = items;
-        }
     }
 }

@@ -7,7 +7,7 @@ namespace Foundation
 {
     /// <summary>
     /// Turns a bound value into what a control shows. Transformers are found by name: those set
-    /// with <see cref="SetValueTransformer"/>, AppKit's NSNegateBoolean, NSIsNil and NSIsNotNil,
+    /// with <see cref="SetValueTransformer"/>, AppKit's NSNegateBoolean,
     /// and any subclass by its [Register] name (made once, through its (IntPtr) constructor).
     /// </summary>
     public class NSValueTransformer : NSObject
@@ -52,8 +52,6 @@ namespace Foundation
             NSValueTransformer made = name switch
             {
                 "NSNegateBoolean" => new BuiltIn(value => new NSNumber(!IsTrue(value))),
-                "NSIsNil" => new BuiltIn(value => new NSNumber(value == null)),
-                "NSIsNotNil" => new BuiltIn(value => new NSNumber(value != null)),
                 _ => null,
             };
 

@@ -86,39 +86,7 @@ namespace ObjCRuntime
                 return type;
             }
 
-            // A referenced assembly may not be loaded yet: load the entry assembly's references once and look again.
-            LoadReferences();
-            map = Map();
-            return map.TryGetValue(name, out type) ? type : null;
-        }
-
-        static bool referencesLoaded;
-
-        static void LoadReferences()
-        {
-            if (referencesLoaded)
-            {
-                return;
-            }
-
-            referencesLoaded = true;
-            var entry = Assembly.GetEntryAssembly();
-            if (entry == null)
-            {
-                return;
-            }
-
-            foreach (var reference in entry.GetReferencedAssemblies())
-            {
-                try
-                {
-                    AppDomain.CurrentDomain.Load(reference);
-                }
-                catch (Exception)
-                {
-                    // Not loadable here: its classes cannot be named then.
-                }
-            }
+            return null;
         }
 
         static Dictionary<string, Type> Map()
@@ -221,12 +189,7 @@ namespace ObjCRuntime
                 return Activator.CreateInstance(type, true);
             }
 
-            if (type.GetConstructor(flags, null, new[] { typeof(NSCoder) }, null) != null)
-            {
-                return Activator.CreateInstance(type, flags, null, new object[] { new NSCoder() }, null);
-            }
-
-            throw new MissingMethodException($"{type.FullName} has no (IntPtr), () or (NSCoder) constructor");
+            throw new MissingMethodException($"{type.FullName} has no (IntPtr) or () constructor");
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Sparkle update framework (its Xamarin.Mac binding): only what DraneTo calls.
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -12,8 +11,8 @@ namespace Sparkle
 {
     /// <summary>
     /// Checks the appcast for a newer version: the feed is $DRANETO_SUFEEDURL, else SUFeedURL in
-    /// Info.plist (http(s), file:// or a path). The newest item's version (its enclosure's
-    /// sparkle:shortVersionString, else sparkle:version; or those as elements of the item) is
+    /// Info.plist (http(s)). The newest item's version (its enclosure's
+    /// sparkle:shortVersionString, else sparkle:version) is
     /// compared with the app's CFBundleShortVersionString and one line is printed:
     /// "update: version X is available (this is Y)", "update: Y is up to date (newest X)" or
     /// "update: check failed: ...".
@@ -90,25 +89,18 @@ namespace Sparkle
 
         static async Task<string> ReadFeedAsync(string feed)
         {
-            if (Uri.TryCreate(feed, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
-            {
-                using var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-                return await client.GetStringAsync(uri).ConfigureAwait(false);
-            }
-
-            var path = uri != null && uri.IsFile ? uri.LocalPath : feed;
-            return await File.ReadAllTextAsync(path).ConfigureAwait(false);
+            using var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+            return await client.GetStringAsync(feed).ConfigureAwait(false);
         }
 
         static string ItemVersion(XElement item)
         {
             string Named(XElement element, string name) =>
-                element?.Attributes().FirstOrDefault(attribute => attribute.Name.LocalName == name)?.Value ??
-                element?.Elements().FirstOrDefault(child => child.Name.LocalName == name)?.Value;
+                element?.Attributes().FirstOrDefault(attribute => attribute.Name.LocalName == name)?.Value;
 
             var enclosure = item.Elements().FirstOrDefault(element => element.Name.LocalName == "enclosure");
-            return Named(enclosure, "shortVersionString") ?? Named(item, "shortVersionString") ??
-                   Named(enclosure, "version") ?? Named(item, "version");
+            return Named(enclosure, "shortVersionString") ??
+                   Named(enclosure, "version");
         }
 
         /// <summary>Compares dotted versions part by part, numerically where both parts are numbers.</summary>
