@@ -161,6 +161,12 @@ namespace DraneTo.Tests
             string siteMaps = File.ReadAllText(Path.Combine(app.Folder, "data", "sitemaps.json"));
             Assert.Contains("\"ItsSsid\": \"HomeNet\"", siteMaps);
             Assert.Contains("\"ItsRoomName\": \"WORK\"", siteMaps);
+
+            using var unsaved = new AppRun();
+            File.WriteAllText(Path.Combine(unsaved.Folder, "data"), "");
+            output = unsaved.Run(AppRun.SignIn("admin@example.com", "admin123") + "click At work\nclick Next\nshow\n");
+            Assert.Contains("alert Failed to save your site: ", output);
+            Assert.Contains("controller SelectSiteTypeViewController", output.Split("> click Next")[1]);
         }
 
         [Fact]

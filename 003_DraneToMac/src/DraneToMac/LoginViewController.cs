@@ -76,11 +76,13 @@ namespace DraneTo.Mac
             {
                 WillChangeValue("ItsLoginState");
                 WillChangeValue("IsUserAuthenticating");
+                WillChangeValue("IsShowLoginView");
 
                 _loginState = value;
 
                 DidChangeValue("ItsLoginState");
                 DidChangeValue("IsUserAuthenticating");
+                DidChangeValue("IsShowLoginView");
             }
         }
 

@@ -13,6 +13,11 @@ namespace DraneTo.Mac.Helpers
         public const string FailedToRemoveHomeSite = "Failed to remove your home site";
 
         /// <summary>
+        /// Title of the alert shown when the chosen site could not be saved
+        /// </summary>
+        public const string FailedToSaveSite = "Failed to save your site";
+
+        /// <summary>
         /// Text of the alert shown when a cloud call failed
         /// </summary>
         public const string RetryCloudOperation = "The DraneTo cloud could not be reached. Check your connection and try again.";

@@ -151,9 +151,9 @@ namespace DraneTo.Mac
                 _eventAggregator.GetEvent<SiteTypeUpdatedByUserEvent>().Publish(ItsSiteType.Value);
                 _eventAggregator.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.WiFiAudit);
             }
-            catch (Exception)
+            catch (Exception exception)
             {
-                // ignored
+                AlertMessageDialog(exception.Message, Constants.FailedToSaveSite, NSAlertStyle.Warning);
             }
         }
 

@@ -107,10 +107,14 @@ namespace DraneTo.Mac
 				WillChangeValue("ItsSiteType");
 				WillChangeValue("MGSiteTypeIcon");
 				WillChangeValue("ItsShowSiteTypeIcon");
+				WillChangeValue("ItsSiteTypeName");
+				WillChangeValue("ItsSiteTypeAvailable");
 				itsSiteType = value;
 				DidChangeValue("ItsSiteType");
 				DidChangeValue("MGSiteTypeIcon");
 				DidChangeValue("ItsShowSiteTypeIcon");
+				DidChangeValue("ItsSiteTypeName");
+				DidChangeValue("ItsSiteTypeAvailable");
 			}
 		}
 
@@ -274,8 +278,10 @@ namespace DraneTo.Mac
 				if (itsUploadDataRateMbps == value) return;
 
 				WillChangeValue("ItsUploadDataRateMbps");
+				WillChangeValue("ItsUsageUploadDataRateMbps");
 				itsUploadDataRateMbps = value;
 				DidChangeValue("ItsUploadDataRateMbps");
+				DidChangeValue("ItsUsageUploadDataRateMbps");
 				UpdateUploadBandwidthRatioColorBrush();
 			}
 		}
@@ -297,8 +303,10 @@ namespace DraneTo.Mac
 				if (itsDownloadDataRateMbps == value) return;
 
 				WillChangeValue("ItsDownloadDataRateMbps");
+				WillChangeValue("ItsUsageDownloadDataRateMbps");
 				itsDownloadDataRateMbps = value;
 				DidChangeValue("ItsDownloadDataRateMbps");
+				DidChangeValue("ItsUsageDownloadDataRateMbps");
 				UpdateDownloadBandwidthRatioColorBrush();
 			}
 		}

@@ -380,6 +380,9 @@ namespace DraneTo.Mac
             sourceBannerDetails.ItsButtonMessage = bannerDetails.ItsButtonMessage;
             sourceBannerDetails.ItsBannerCloseButtonFlag = bannerDetails.ItsBannerCloseButtonFlag;
             sourceBannerDetails.ItsBannerRefreshableFlag = bannerDetails.ItsBannerRefreshableFlag;
+            sourceBannerDetails.ItsButtonAction = bannerDetails.ItsButtonAction;
+            sourceBannerDetails.ItsWarningBannerFlag = bannerDetails.ItsWarningBannerFlag;
+            sourceBannerDetails.ItsBannerPausedFlag = bannerDetails.ItsBannerPausedFlag;
         }
         #endregion Private Methods
 

@@ -8,7 +8,7 @@ namespace DraneTo.Mac
 	{
 		public PrimaryButton (System.IntPtr handle) : base (handle)
 		{
-			WantsLayer = false;
+			WantsLayer = true;
 			Layer.CornerRadius = Bounds.Height / 3;
 		}
 
