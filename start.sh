@@ -14,4 +14,4 @@ for _ in $(seq 50); do
   kill -0 $server 2>/dev/null || { cat "$log" >&2; exit 1; }
   sleep 0.2
 done
-dotnet 003_DraneToMac/bin/Debug/net10.0/DraneTo.Mac.dll "$@"
+dotnet DraneTo.Mac/bin/Debug/net10.0/DraneTo.Mac.dll "$@"

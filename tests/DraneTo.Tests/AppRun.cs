@@ -52,7 +52,7 @@ namespace DraneTo.Tests
         /// </summary>
         public string Run(string script, Action between = null, string then = "")
         {
-            string app = Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "DraneTo.Tests"), "003_DraneToMac"), "DraneTo.Mac.dll");
+            string app = Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "DraneTo.Tests"), "DraneTo.Mac"), "DraneTo.Mac.dll");
             var start = new ProcessStartInfo("dotnet", $"\"{app}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             start.Environment["DRANETO_DEFAULTS_FILE"] = Path.Combine(Folder, "defaults.json");
             start.Environment["DRANETO_TOKEN_FILE"] = Path.Combine(Folder, "token");
