@@ -410,12 +410,12 @@ namespace RalnoVan.DraneTo.Shared.Services
         public string ItsLocalIpAddress { get; set; }
 
         /// <summary>
-        /// True if there is bonclad(active) connection(LAN/WiFi), otherwise false
+        /// True if there is an active connection(LAN/WiFi), otherwise false
         /// </summary>
         public bool ItsHasActiveConnectionFlag { get; set; }
         #endregion
 
-        #region Update Mdz : Start
+        #region Properties
         /// <summary>
         /// True once a scan has been started
         /// </summary>
@@ -904,16 +904,12 @@ namespace RalnoVan.DraneTo.Shared.Services
     [Export, Export(typeof(IWiFiConnectionService))]
     public class WiFiConnectionService : IWiFiConnectionService
     {
-        #region Update Mdz
-
         #region Constants
         const int WEAK_SIGNAL_QUALITY = 65;
         const int STRONG_SIGNAL_QUALITY = 80;
         const int MAX_SIGNAL_QUALITY = 100;
         #endregion
-        #endregion
 
-        #region Update_MDz : Start
         #region Properties and variables
         /// <summary>
         /// Event aggregator to publish and subscribe the events
@@ -1095,7 +1091,6 @@ namespace RalnoVan.DraneTo.Shared.Services
         /// </summary>
         [Import]
         private IUnilyticsLogger itsUnilyticsLogger;
-        #endregion
         #endregion
 
         #region Methods
