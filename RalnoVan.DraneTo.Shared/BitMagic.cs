@@ -6,12 +6,12 @@ internal sealed class BitMagic
 {
 	public static void Copy(Stream src, Stream dest)
 	{
-		byte[] array = new byte[4096];
+		byte[] buffer = new byte[4096];
 		Inflater inflater = new Inflater(src);
-		int num;
-		while ((num = inflater.Read(array, 0, array.Length)) > 0)
+		int read;
+		while ((read = inflater.Read(buffer, 0, buffer.Length)) > 0)
 		{
-			dest.Write(array, 0, num);
+			dest.Write(buffer, 0, read);
 		}
 	}
 

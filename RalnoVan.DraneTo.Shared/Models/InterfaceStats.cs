@@ -11,7 +11,7 @@ using System.Net.NetworkInformation;
 
         public const int NETWORK_TYPE_ETHERNET = 7;
 
-        private const double itsMaxBytesValue = 1000000.0;
+        private const double itsBytesPerMegabyte = 1000000.0;
 
         private DateTime itsStartTimeStamp;
         private DateTime itsEndTimeStamp;
@@ -37,8 +37,8 @@ using System.Net.NetworkInformation;
             ItsTimeSpan = endTimeStamp - startTimeStamp;
             ItsTotalBytesSent = totalBytesSent;
             ItsTotalBytesReceived = totalBytesReceived;
-            ItsTotalMegaBytesSent = totalBytesSent / itsMaxBytesValue;
-            ItsTotalMegaBytesReceived = totalBytesReceived / itsMaxBytesValue;
+            ItsTotalMegaBytesSent = totalBytesSent / itsBytesPerMegabyte;
+            ItsTotalMegaBytesReceived = totalBytesReceived / itsBytesPerMegabyte;
             double seconds = ItsTimeSpan.TotalSeconds;
             ItsDataRateSentMbps = seconds > 0 ? totalBytesSent / BYTES_PER_MEGABIT / seconds : 0;
             ItsDataRateReceivedMbps = seconds > 0 ? totalBytesReceived / BYTES_PER_MEGABIT / seconds : 0;
