@@ -13,8 +13,7 @@ namespace DraneTo.Mac
 
         public override void UpdateLayer()
         {           
-           var currentColor = TextColor;
-            Layer.BackgroundColor = currentColor.ColorWithAlphaComponent(0.28f).CGColor;
+            Layer.BackgroundColor = TextColor.ColorWithAlphaComponent(0.28f).CGColor;
         }
     }
 }

@@ -103,12 +103,12 @@ namespace DraneTo.Mac
 		public override void DrawRect(CGRect dirtyRect)
 		{
 			base.DrawRect(dirtyRect);
-			DrawUsageArc();
+			DrawUsageLines();
 			DrawConectionRateLines();
 		}
 
 
-		private void DrawUsageArc()
+		private void DrawUsageLines()
 		{
 			if (ItsIsActiveConnectionFlag)
 			{

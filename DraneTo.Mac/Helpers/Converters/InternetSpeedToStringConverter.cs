@@ -13,30 +13,30 @@ namespace DraneTo.Mac
 		{
 			if (value == null)
 				return null;
-			double dremander;
+			double speed;
 			try
 			{
-				dremander = Convert.ToDouble(value.ToString());
+				speed = Convert.ToDouble(value.ToString());
 			}
 			catch
 			{
-				dremander = 0;
+				speed = 0;
 			}
-			var divBaud = "Kbps";
-			if (dremander > 1024)
+			var unit = "Kbps";
+			if (speed > 1024)
 			{
-				divBaud = "Mbps";
-				dremander = dremander / 1024;
+				unit = "Mbps";
+				speed = speed / 1024;
 			}
-			var formattedSpeed = IsDeciValue(dremander) ? dremander.ToString("0.#") : dremander.ToString("0");
-			var transText = formattedSpeed + " " + divBaud;
+			var formattedSpeed = IsDeciValue(speed) ? speed.ToString("0.#") : speed.ToString("0");
+			var transText = formattedSpeed + " " + unit;
 			return base.TransformedValue(NSObject.FromObject(transText));
 
 		}
 
-		private bool IsDeciValue(double dr)
+		private bool IsDeciValue(double speed)
 		{
-			return dr % 5 < 1;
+			return speed % 5 < 1;
 		}
 	}
 }

@@ -23,8 +23,8 @@ namespace DraneTo.Mac
 				return value;
 			}
 
-			var scanStatus = string.Equals(value.ToString (), "true", StringComparison.OrdinalIgnoreCase) ? ItsSuccessBrush : ItsFailureBrush;
-			return NSObject.FromObject (scanStatus);
+			var brush = string.Equals(value.ToString (), "true", StringComparison.OrdinalIgnoreCase) ? ItsSuccessBrush : ItsFailureBrush;
+			return NSObject.FromObject (brush);
 		}
 	}
 }

@@ -51,18 +51,18 @@ namespace DraneTo.Mac
         public override void DrawRect(CGRect dirtyRect)
         {
             base.DrawRect(dirtyRect);
-            calculateHightAxisAndSetToNSScrollView();
+            scaleChartMarginToCanvas();
             insert_last_audit_usage_bandwidth_label();
             config_vertical_lines();
             setChartColor();
             calculateAndSetChatMaxValue();
         }
 
-        private void calculateHightAxisAndSetToNSScrollView()
+        private void scaleChartMarginToCanvas()
         {
             try
             {
-                float heightRatio = (float)((float)(CanvasSize.Height / this.Frame.Height));
+                float heightRatio = (float)(CanvasSize.Height / this.Frame.Height);
 
                 Chart.Margin = ItsMargin * heightRatio;
             }
@@ -108,9 +108,9 @@ namespace DraneTo.Mac
             }
             var pattern =
                 new nfloat[] { 7, 13 };
-            nfloat axisWidth = this.Frame.Height;
+            nfloat axisHeight = this.Frame.Height;
             float chartMaxValue = Chart.MaxValue;
-            double itsAxisValuePosition = ((double)axisWidth - (Chart.Margin * 7.0)) / chartMaxValue * ItsLastAuditUsageBandwidth;
+            double itsAxisValuePosition = ((double)axisHeight - (Chart.Margin * 7.0)) / chartMaxValue * ItsLastAuditUsageBandwidth;
             itsAxisValuePosition += Chart.Margin;
             var line = new DottedLine(
                 new CGPoint(0, itsAxisValuePosition),

@@ -29,7 +29,7 @@ namespace DraneTo.Mac
 
         private void drawLine(int startX, int startY)
         {
-            var line = new SolidLine(new CGPoint(startX, startY), new CGPoint(this.Frame.Width, startY), NSColor.FromRgb(179, 179, 179)) { LineWidth = 1 };
+            var line = new SolidLine(new CGPoint(startX, startY), new CGPoint(this.Frame.Width, startY), NSColor.FromRgb(179, 179, 179)) { LineWidth = HorizontalLineWidth };
             line.DrawLine();
         }
     }

@@ -23,11 +23,11 @@ namespace DraneTo.Mac
 				return value;
 
 			var brush = ItsLowUsageBrush;
-			if (int.TryParse(value.ToString(), out var usedPercent))
+			if (int.TryParse(value.ToString(), out var signalQuality))
 			{
-				if (usedPercent >= 66)
+				if (signalQuality >= 66)
 					brush = ItsHighUsageBrush;
-				else if (usedPercent >= 33)
+				else if (signalQuality >= 33)
 					brush = ItsMedUsageBrush;
 			}
 
