@@ -167,7 +167,7 @@ namespace DraneTo.Mac
 
       try
       {
-        _statusItem = NSStatusBar.SystemStatusBar.CreateStatusItem((nfloat)22);
+        _statusItem = NSStatusBar.SystemStatusBar.CreateStatusItem(22);
         _statusItem.Menu = menu;
         _statusItem.Image = NSImage.ImageNamed("MenuIcon");
         _statusItem.HighlightMode = true;
@@ -187,7 +187,7 @@ namespace DraneTo.Mac
         _eventAggregator?.GetEvent<AppStateChangeRequestEvent>().Publish(AppState.About);
         if (NSApplication.SharedApplication.MainWindow == null)
         {
-          NSApplication.SharedApplication.DangerousWindows[(nint)0]?.MakeKeyAndOrderFront(this);
+          NSApplication.SharedApplication.DangerousWindows[0]?.MakeKeyAndOrderFront(this);
         }
       }
       catch (Exception exc)
@@ -457,9 +457,9 @@ namespace DraneTo.Mac
 
     void SaveChangesToAppSettings()
     {
-      if (_appSettings != null && _appSettings.ReadDefaultSetting<bool>("FirstRun"))
+      if (_appSettings != null && _appSettings.ReadDefaultSetting<bool>(AppSettingsConstants.FirstRunSettingName))
       {
-        _appSettings.WriteDefaultSetting("FirstRun", false);
+        _appSettings.WriteDefaultSetting(AppSettingsConstants.FirstRunSettingName, false);
       }
     }
 

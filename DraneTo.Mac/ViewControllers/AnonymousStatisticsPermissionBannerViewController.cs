@@ -15,7 +15,7 @@ namespace DraneTo.Mac
 		[Import]
 		IEventAggregator ItsEventAggregator;
 
-		bool _itsIsShowSignifiSubscriptionViewFlag;
+		bool _itsShowAnonymousPermissionBannerFlag;
 		#endregion
 
 		#region Property
@@ -28,16 +28,16 @@ namespace DraneTo.Mac
 		[Export("ItsShowAnonymousPermissionBannerFlag")]
 		public bool ItsShowAnonymousPermissionBannerFlag
 		{
-			get { return _itsIsShowSignifiSubscriptionViewFlag; }
+			get { return _itsShowAnonymousPermissionBannerFlag; }
 			private set
 			{
-				if (value == _itsIsShowSignifiSubscriptionViewFlag)
+				if (value == _itsShowAnonymousPermissionBannerFlag)
 				{
 					return;
 				}
 
 				WillChangeValue("ItsShowAnonymousPermissionBannerFlag");
-				_itsIsShowSignifiSubscriptionViewFlag = value;
+				_itsShowAnonymousPermissionBannerFlag = value;
 				DidChangeValue("ItsShowAnonymousPermissionBannerFlag");
 			}
 		}

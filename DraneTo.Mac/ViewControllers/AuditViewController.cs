@@ -1303,33 +1303,33 @@ namespace DraneTo.Mac
         /// </summary>
         private void ChangeEnabledStatusOfNetworkActivitiesButton(NSButton sender)
         {
-            var checkBoxIsUnchecked = sender.State == NSCellStateValue.On;
+            var checkBoxIsChecked = sender.State == NSCellStateValue.On;
             if (sender.Title == _networkActivitiesWebBrowserButton.Title)
             {
-                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsBrowsingActivityFlag = checkBoxIsUnchecked;
+                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsBrowsingActivityFlag = checkBoxIsChecked;
             }
             else if (sender.Title == _networkActivitiesStreamingMusicButton.Title)
             {
-                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsMusicActivityFlag = checkBoxIsUnchecked;
+                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsMusicActivityFlag = checkBoxIsChecked;
             }
             else if (sender.Title == _networkActivitiesOnlineGamingButton.Title)
             {
-                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsGamingActivityFlag = checkBoxIsUnchecked;
+                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsGamingActivityFlag = checkBoxIsChecked;
             }
             else if (sender.Title == _networkActivitiesStreamingHDButton.Title)
             {
-                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsHdVideoActivityFlag = checkBoxIsUnchecked;
+                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsHdVideoActivityFlag = checkBoxIsChecked;
             }
             else if (sender.Title == _networkActivitiesStreaming4kButton.Title)
             {
-                ItsWifiConfigurationService.ItsUserNetworkActivities.Its4KVideoActivityFlag = checkBoxIsUnchecked;
+                ItsWifiConfigurationService.ItsUserNetworkActivities.Its4KVideoActivityFlag = checkBoxIsChecked;
             }
             else if (sender.Title == _networkActivitiesVideoConferenceButton.Title)
             {
-                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsVideoConfActivityFlag = checkBoxIsUnchecked;
+                ItsWifiConfigurationService.ItsUserNetworkActivities.ItsVideoConfActivityFlag = checkBoxIsChecked;
             }
 
-            NumberOfChosenNetworkActivities = NumberOfChosenNetworkActivities + (checkBoxIsUnchecked ? 1 : -1);
+            NumberOfChosenNetworkActivities = NumberOfChosenNetworkActivities + (checkBoxIsChecked ? 1 : -1);
         }
 
         #endregion Network Activity Checking
@@ -1347,7 +1347,7 @@ namespace DraneTo.Mac
 
         private void StoreLastAuditMetricsDataFrom(AuditResult lastAuditResult)
         {
-            var tmpAuditReportData = new AuditReportMac
+            LastAuditReport = new AuditReportMac
             {
                 ItsAvailableBandwidth = new BandwidthMac
                 {
@@ -1361,8 +1361,6 @@ namespace DraneTo.Mac
                 },
                 ItsSiteId = lastAuditResult?.ItsSiteId
             };
-
-            LastAuditReport = tmpAuditReportData;
         }
 
         private async void TakeSnapshot(Room room, ScanType scanType)

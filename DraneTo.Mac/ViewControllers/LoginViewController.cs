@@ -26,7 +26,7 @@ namespace DraneTo.Mac
         private LoginState _loginState;
         private bool _showProxyViewFlag;
         private NSTimer _onResizeTimer;
-        private bool _mouseOverFlag;
+        private bool _loginButtonEnabledFlag;
 
         #region Class properties
 
@@ -92,11 +92,11 @@ namespace DraneTo.Mac
         [Export("IsLoginButtonEnabled")]
         public bool IsLoginButtonEnabled
         {
-            get => _mouseOverFlag;
+            get => _loginButtonEnabledFlag;
             set
             {
                 WillChangeValue("IsLoginButtonEnabled");
-                _mouseOverFlag = value;
+                _loginButtonEnabledFlag = value;
                 DidChangeValue("IsLoginButtonEnabled");
             }
         }
@@ -317,9 +317,9 @@ namespace DraneTo.Mac
         
         public void OnImportsSatisfied()
         {
-            _forgotPasswordTextField.AttributedStringValue = (NSAttributedString)_loginViewModel.GetForgotPasswordAttributesString();
-            _privacyPolicyTextField.AttributedStringValue = (NSAttributedString)_loginViewModel.GetPrivacyMessageAttributedString();
-            _configureProxyButton.AttributedTitle = (NSAttributedString)_loginViewModel.GetConfigureButtonTittleAttributes();
+            _forgotPasswordTextField.AttributedStringValue = _loginViewModel.GetForgotPasswordAttributesString();
+            _privacyPolicyTextField.AttributedStringValue = _loginViewModel.GetPrivacyMessageAttributedString();
+            _configureProxyButton.AttributedTitle = _loginViewModel.GetConfigureButtonTittleAttributes();
             _buttonEmailValidate.Title = "\uF128";
             _showPasswordButton.Title = "\uF131";
             _hidePasswordButton.Title = "\uF132";

@@ -21,7 +21,7 @@ namespace DraneTo.Mac
 
 		const int DefaultWidth = 680;
 		const int DefaultHeight = 560;
-		const int DefaultHomeSiteCountText = 20;
+		const int DefaultOrigin = 20;
 		const int DefaultHomeSiteManagementText = 20;
 
 		#endregion
@@ -127,7 +127,7 @@ namespace DraneTo.Mac
 
 		void SetupLayout()
 		{
-			var rect = new CGRect(DefaultHomeSiteCountText, DefaultHomeSiteCountText, DefaultWidth, DefaultHeight);
+			var rect = new CGRect(DefaultOrigin, DefaultOrigin, DefaultWidth, DefaultHeight);
 			_replaceHomeSiteConfirmationBoxView.Frame = rect;
 			_siteLimitReachedBoxView.Frame = rect;
             _refreshSiteBoxView.Frame = rect;

@@ -5,7 +5,7 @@ namespace DraneTo.Mac
         /// <summary>
         /// The connected network changed: the chosen type was for the site left, so it is chosen again
         /// </summary>
-        private void ConnectionAttribute(bool isConnected)
+        private void WiFiConnectionChanged(bool isConnected)
         {
             ItsSiteType = null;
         }

@@ -163,8 +163,7 @@ namespace DraneTo.Mac
             var status = await _wiFiAuditService.RemoveHomeSiteAsync();
             if (status == RemoveHomeSiteResponseStatus.Unauthenticated)
             {
-                var errorDesctiption = Constants.RetryCloudOperation;
-                AlertMessageDialog(errorDesctiption, Constants.FailedToRemoveHomeSite, NSAlertStyle.Warning);
+                AlertMessageDialog(Constants.RetryCloudOperation, Constants.FailedToRemoveHomeSite, NSAlertStyle.Warning);
                 return;
             }
             _userAppSettingsService.RemoveHomeSiteFromCollection();
@@ -209,7 +208,7 @@ namespace DraneTo.Mac
 
             _eventAggregator.GetEvent<ReplaceExistingHomeSiteCancelEvent>().Subscribe(ReplaceCancelButtonClicked);
 
-            _eventAggregator.GetEvent<WiFiConnectionChangedEvent>().SubscribeOnUIThread(ConnectionAttribute, true);
+            _eventAggregator.GetEvent<WiFiConnectionChangedEvent>().SubscribeOnUIThread(WiFiConnectionChanged, true);
 
             _eventAggregator.GetEvent<RefreshHomeSiteEvent>().Subscribe(HandleSwitchToCorrectSubscription);
         }

@@ -101,8 +101,7 @@ namespace DraneTo.Mac
 			}
 			set
 			{
-				var local = value;
-				if (local == itsSiteType) return;
+				if (value == itsSiteType) return;
 
 				WillChangeValue("ItsSiteType");
 				WillChangeValue("MGSiteTypeIcon");
@@ -868,7 +867,7 @@ namespace DraneTo.Mac
 			_columnChartView.AddSubview (downloadColumnChart);
 		}
 
-		ColumnChart CreateColumnCartWith(double audtiUsageValue, List<ChartEntry> chartEntries, int orginX){
+		ColumnChart CreateColumnCartWith(double audtiUsageValue, List<ChartEntry> chartEntries, int originY){
 			var barChart = new BarChart
 			{
 				Entries = chartEntries 
@@ -878,16 +877,16 @@ namespace DraneTo.Mac
 
 			return new ColumnChart
 			{
-				Frame = new CGRect(20, orginX, _columnChartView.Bounds.Width -40, kColumnChartHeight),
+				Frame = new CGRect(20, originY, _columnChartView.Bounds.Width -40, kColumnChartHeight),
 				AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable,
 				Chart = barChart,
 				ItsLastAuditUsageBandwidth = audtiUsageValue
 			};
 		}
 
-		void OnLastAuditResultUpdatedEvent(AuditResult obj)
+		void OnLastAuditResultUpdatedEvent(AuditResult lastAuditResult)
 		{
-			UpdateLastAuditBandwidthMetrics (obj);
+			UpdateLastAuditBandwidthMetrics (lastAuditResult);
 			UpdateRequirmentsMetCount ();
 			UpdateDataPlanRequirementColorBrushes ();
 

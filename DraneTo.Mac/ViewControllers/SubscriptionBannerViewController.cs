@@ -302,7 +302,7 @@ namespace DraneTo.Mac
             int start = bannerMessage.IndexOf(comparisonText);
             if (start >= 0)
             {
-                var theRange = new NSRange((nint)start, (nint)comparisonText.Length);
+                var theRange = new NSRange(start, comparisonText.Length);
                 messageBannerAttribitedString.AddAttributes(
                     new NSStringAttributes
                     { UnderlineColor = NSColor.White, UnderlineStyle = (int)NSUnderlineStyle.Single }, theRange);
