@@ -687,6 +687,7 @@ namespace DraneTo.Mac
         public override void ViewWillDisappear()
         {
             base.ViewWillDisappear();
+            _createNewRoomTextField.Changed -= OnCreateNewRoomNameChanged;
             ItsNetworkCheckStage = NetworkCheckStage.Welcome;
             ItsEventAggregator.GetEvent<RemoveBannerRequestEvent>().Publish(new BannerPriority((int)BannerViewPriority.TestIssues));
         }

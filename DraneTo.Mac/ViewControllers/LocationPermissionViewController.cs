@@ -7,6 +7,7 @@ using CoreLocation;
 using Foundation;
 using RalnoVan.Infrastructure.Events;
 using DraneTo.Mac.Controllers;
+using DraneTo.Mac.Helpers;
 using DraneTo.Mac.Models;
 using RalnoVan.DraneTo.Shared.Enums;
 using RalnoVan.DraneTo.Shared.Events;
@@ -272,11 +273,19 @@ namespace DraneTo.Mac
         }
 
         [Action ("Step3NextButtonPressed:")]
-        private void Step3NextButtonPressed (NSObject sender)
+        private async void Step3NextButtonPressed (NSObject sender)
         {
-            Task.Run (()=> {
-                ItsWiFiAuditService.RescanSiteForCloudMatch();
-            }).ConfigureAwait(false);
+            try
+            {
+                await Task.Run (()=> {
+                    ItsWiFiAuditService.RescanSiteForCloudMatch();
+                });
+            }
+            catch (Exception exception)
+            {
+                new NSAlert { AlertStyle = NSAlertStyle.Warning, MessageText = Constants.FailedToSaveSite, InformativeText = exception.Message }.RunModal();
+                return;
+            }
 
             ItsEventAggregator.GetEvent<AppStateChangedEvent>()
                 .Publish(AppState.SelectSiteType);

@@ -190,6 +190,15 @@ namespace DraneTo.Mac
             _hidePasswordTextField.Changed += ShowPasswordTextFieldOnChanged;
         }
 
+        public override void ViewWillDisappear()
+        {
+            base.ViewWillDisappear();
+
+            _emailTextField.Changed -= EmailTextFieldOnChanged;
+            _showPasswordTextField.Changed -= ShowPasswordTextFieldOnChanged;
+            _hidePasswordTextField.Changed -= ShowPasswordTextFieldOnChanged;
+        }
+
         public override void ViewDidAppear()
         {
             base.ViewDidAppear();

@@ -190,6 +190,13 @@ namespace DraneTo.Tests
             string output = app.Run(AppRun.SignIn("admin@example.com", "admin123") + "show\nclick Get location permission\nclick Next\nclick Next\nclick Next\nshow\n");
             Assert.Contains("controller LocationPermissionViewController", output.Split("> click Get location permission")[0]);
             Assert.Contains("controller SelectSiteTypeViewController", output.Split("> click Next")[3]);
+
+            using var unsaved = new AppRun();
+            File.WriteAllText(unsaved.DeviceFile, File.ReadAllText(unsaved.DeviceFile).Replace("AuthorizedAlways", "Denied"));
+            File.WriteAllText(Path.Combine(unsaved.Folder, "data"), "");
+            output = unsaved.Run(AppRun.SignIn("user@example.com", "secret") + "click Get location permission\nclick Next\nclick Next\nclick Next\nshow\n");
+            Assert.Contains("alert Failed to save your site: ", output);
+            Assert.Contains("controller LocationPermissionViewController", output.Split("> click Next")[3]);
         }
 
         [Fact]

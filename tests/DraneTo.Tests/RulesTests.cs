@@ -40,6 +40,7 @@ namespace DraneTo.Tests
             var speed = new InternetSpeedToStringConverter(IntPtr.Zero);
             Assert.Equal("512 Kbps", speed.TransformedValue(NSObject.FromObject(512)).ToString());
             Assert.Equal("2 Mbps", speed.TransformedValue(NSObject.FromObject(2048)).ToString());
+            Assert.Equal("7.5 Mbps", speed.TransformedValue(NSObject.FromObject(7680)).ToString());
             Assert.Equal("40%", new StringWithPercentageTransformer(IntPtr.Zero).TransformedValue(NSObject.FromObject("40")).ToString());
             Assert.Equal("False", new InverseBooleanValueTransformer(IntPtr.Zero).TransformedValue(NSObject.FromObject(true)).ToString());
             var signal = new SignalQualityToColorTransformer(IntPtr.Zero);

@@ -36,7 +36,7 @@ namespace DraneTo.Mac
 
 		private bool IsDeciValue(double speed)
 		{
-			return speed % 5 < 1;
+			return speed % 1 != 0;
 		}
 	}
 }

@@ -147,7 +147,7 @@ namespace DraneTo.Mac
 
         private bool IsAValueOfAHalfOrVeryClose(double itsLastAuditUsageBandwidth)
         {
-            return (itsLastAuditUsageBandwidth % 1 < 0.45);
+            return (Math.Abs(itsLastAuditUsageBandwidth % 1 - 0.5) <= 0.05);
         }
         #endregion Methods
     }

@@ -24,7 +24,7 @@ namespace DraneTo.Mac
         private void drawHorizontalLines()
         {
             drawLine(0,  1);
-            drawLine(0,  2);
+            drawLine(0,  1 + HorizontalLineOffset);
         }
 
         private void drawLine(int startX, int startY)
