@@ -340,7 +340,7 @@ internal sealed class BitMagic
 
 		internal void ReadBytes(byte[] buffer, int offset, int count)
 		{
-			int read = stream.Read(buffer, offset, count);
+			int read = stream.ReadAtLeast(buffer.AsSpan(offset, count), count, false);
 			Position += read << 3;
 		}
 	}
@@ -373,7 +373,7 @@ internal sealed class BitMagic
 			Total += count;
 			if (count >= Size)
 			{
-				Array.Copy(source, offset, buffer, 0, Size);
+				Array.Copy(source, offset + count - Size, buffer, 0, Size);
 				position = 0;
 				return;
 			}

@@ -50,7 +50,8 @@ namespace RalnoVan.DraneTo.Shared.Models {
         public bool HasSameValues(WiFiConnectionDetails other)
         {
             return ItsIsConnectedFlag == other.ItsIsConnectedFlag && ItsSsid == other.ItsSsid && Equals(ItsBssid?.ItsBssid, other.ItsBssid?.ItsBssid)
-                && ItsChannel == other.ItsChannel && ItsSignalQuality == other.ItsSignalQuality && ItsTxRate == other.ItsTxRate;
+                && ItsChannel == other.ItsChannel && ItsSignalQuality == other.ItsSignalQuality && ItsTxRate == other.ItsTxRate
+                && ItsRxRate == other.ItsRxRate && ItsConnectedRate == other.ItsConnectedRate && ItsAccessPointName == other.ItsAccessPointName;
         }
     }
 }

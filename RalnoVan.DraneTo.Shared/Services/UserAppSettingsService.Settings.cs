@@ -120,11 +120,10 @@ namespace RalnoVan.DraneTo.Shared.Services
 
         private async void RefreshInBackground()
         {
-            if (isGettingAppSettingsTimer || itsUserInfoHandler?.ItsUser?.ItsSelectedTeam == null)
+            if (itsUserInfoHandler?.ItsUser?.ItsSelectedTeam == null || System.Threading.Interlocked.Exchange(ref isGettingAppSettingsTimer, true))
             {
                 return;
             }
-            isGettingAppSettingsTimer = true;
             try
             {
                 await InitializeUserAppSettings().ConfigureAwait(false);

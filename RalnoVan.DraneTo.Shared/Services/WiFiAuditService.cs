@@ -52,6 +52,7 @@ namespace RalnoVan.DraneTo.Shared.Services
         private const int PING_TIMEOUT_MS = 1000;
         private const string COMMON_WEBSITES_SETTING = "CommonWebsites";
         private const string SLOW_THROUGHPUT_MESSAGE = "The speed test is taking longer than expected.";
+        private const string HOME_SITE_NOT_CREATED_MESSAGE = "Your home site could not be made in the DraneTo cloud:";
         #endregion
 
         /// <summary>
@@ -449,7 +450,7 @@ namespace RalnoVan.DraneTo.Shared.Services
         /// <summary>
         /// Name of the connected site
         /// </summary>
-        public string ItsSiteName { get; }
+        public string ItsSiteName { get; private set; }
 
         /// <summary>
         /// Id of the connected site
@@ -489,7 +490,7 @@ namespace RalnoVan.DraneTo.Shared.Services
         /// <summary>
         /// Required bandwidth value
         /// </summary>
-        public Bandwidth ItsBestBandwidth { get; }
+        public Bandwidth ItsBestBandwidth { get; private set; }
 
         /// <summary>
         /// Holds the connected site details
@@ -621,8 +622,10 @@ namespace RalnoVan.DraneTo.Shared.Services
                         new UserAppSettingSiteInfo { ItsSiteName = ItsConnectedSsid, ItsSiteType = SiteType.HOME }).ConfigureAwait(false);
                 }
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                itsEventAggregator.GetEvent<ShowBannerRequestEvent>().Publish(new BannerDetails(string.Empty,
+                    $"{HOME_SITE_NOT_CREATED_MESSAGE} {exception.Message}", new BannerPriority((int)BannerViewPriority.TestIssues)) { ItsWarningBannerFlag = true });
             }
             RescanSiteForCloudMatch();
         }
@@ -663,6 +666,7 @@ namespace RalnoVan.DraneTo.Shared.Services
         {
             itsSiteMap = siteMap;
             ItsConnectedSite = site;
+            ItsSiteName = site?.ItsSiteName;
             ItsSiteId = site?.ItsSiteId;
             ItsSiteType = site?.ItsSiteType;
             ItsUserNetworkActivities = siteMap?.ItsUserNetworkActivities ?? new UserNetworkActivities();
@@ -682,6 +686,7 @@ namespace RalnoVan.DraneTo.Shared.Services
         private Bandwidth PublishRequiredBandwidth()
         {
             Bandwidth required = itsRequiredBandwidthProvider?.GetRequiredBandwidth(ItsUserNetworkActivities.ItsActivityLevels);
+            ItsBestBandwidth = required;
             itsEventAggregator.GetEvent<UpdatedMinBandwidthEvent>().Publish(required);
             return required;
         }

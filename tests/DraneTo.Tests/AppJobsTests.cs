@@ -180,6 +180,11 @@ namespace DraneTo.Tests
             Assert.Contains("_replaceHomeSiteConfirmationBoxView NSBox title=\"Replace your home site\" hidden=false", output);
             Assert.Contains("controller AuditViewController", output.Split("> click Confirm")[1]);
             Assert.Contains("CafeGuest", File.ReadAllText(Path.Combine(app.Folder, "data", "sitemaps.json")));
+
+            using var offline = new AppRun();
+            File.WriteAllText(Path.Combine(offline.Folder, "defaults.json"), offline.Defaults.Replace(offline.Url + "/\"", "http://127.0.0.1:9/\""));
+            output = offline.Run(AppRun.SignIn("admin@example.com", "admin123") + "click At home\nclick Next\nsleep 2\nshow\n");
+            Assert.Contains("ItsBannerMessage = \"Your home site could not be made in the DraneTo cloud: ", output);
         }
 
         [Fact]

@@ -103,6 +103,8 @@ namespace DraneTo.Tests
             Assert.Equal(new[] { true }, found);
             Assert.Equal(SiteType.WORK, service.ItsSiteType);
             Assert.Equal(7L, service.ItsSiteId);
+            Assert.Equal("HomeNet", service.ItsSiteName);
+            Assert.Equal(1, service.ItsBestBandwidth.ItsDownloadSpeed);
             Assert.Equal("a0:b1:c2:d3:e4:00", service.ItsGatewayMacAddress.ToString());
             Assert.False(service.IsValidNameForNewRoom(""));
             Assert.False(service.IsValidNameForNewRoom("   "));

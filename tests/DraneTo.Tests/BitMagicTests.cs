@@ -44,6 +44,38 @@ namespace DraneTo.Tests
             BitMagic.Copy(new MemoryStream(itsBytes.ToArray()), output);
 
             Assert.Equal(Encoding.ASCII.GetBytes("abcdabcdab"), output.ToArray());
+            output.SetLength(0);
+            BitMagic.Copy(new TrickleStream(itsBytes.ToArray()), output);
+            Assert.Equal(Encoding.ASCII.GetBytes("abcdabcdab"), output.ToArray());
+        }
+
+        [Fact]
+        public void ReadIntoABufferAsLargeAsTheWindowKeepsTheNewestBytes()
+        {
+            WriteBits(0, 1);
+            WriteBits(9, 4);
+            itsBitCount = itsBytes.Count * 8;
+            WriteBits(40000 ^ 10954, 16);
+            for (int i = 0; i < 40000; i++) WriteBits(i % 251, 8);
+            WriteBits(1, 1);
+            WriteBits(12, 4);
+            WriteCode(257 - 256, 7);              // length 3
+            WriteCode(0, 5);                      // distance 1
+            WriteCode(0, 7);
+
+            var buffer = new byte[65536];
+            int read = new BitMagic.Inflater(new MemoryStream(itsBytes.ToArray())).Read(buffer, 0, buffer.Length);
+
+            Assert.Equal(40003, read);
+            Assert.Equal(new byte[] { 39999 % 251, 39999 % 251, 39999 % 251 }, buffer[40000..40003]);
+        }
+
+        // hands out at most two bytes a read, as network streams may
+        private sealed class TrickleStream : MemoryStream
+        {
+            public TrickleStream(byte[] bytes) : base(bytes) { }
+
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, System.Math.Min(count, 2));
         }
     }
 }
