@@ -37,6 +37,7 @@ namespace RalnoVan.WiFiScanner.Mac.CoreWlan
         private CLAuthorizationStatus itsLocationStatus;
         private CLLocationManager itsLocationManager;
         private bool itsMissingAdaptersReported;
+        private SubscriptionToken itsQualityChangedToken;
 
         public bool ItsInitializedFlag { get; private set; }
         public ScannerTypes ItsScannerType { get; }
@@ -67,7 +68,7 @@ namespace RalnoVan.WiFiScanner.Mac.CoreWlan
                     itsLocationManager = new CLLocationManager();
                     itsLocationManager.AuthorizationChanged += (sender, e) => PublishLocationStatus(e.Status);
                     PublishLocationStatus(CLLocationManager.Status);
-                    itsEventAggregator.GetEvent<WiFiConnectionQualityChangedEvent>().Subscribe(_ => ScanAllChannels());
+                    itsQualityChangedToken = itsEventAggregator.GetEvent<WiFiConnectionQualityChangedEvent>().Subscribe(_ => ScanAllChannels());
                 }
                 Scan();
                 itsWiFiQualityChangesProvider.Start(itsSelectedCWInterface);
@@ -146,6 +147,7 @@ namespace RalnoVan.WiFiScanner.Mac.CoreWlan
                 return;
             }
             disposed = true;
+            itsEventAggregator.GetEvent<WiFiConnectionQualityChangedEvent>().Unsubscribe(itsQualityChangedToken);
             itsLocationManager?.Dispose();
             itsWiFiQualityChangesProvider.Dispose();
         }

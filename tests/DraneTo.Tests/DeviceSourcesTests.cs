@@ -8,6 +8,7 @@ using RalnoVan.DraneTo.Shared.Interfaces;
 using RalnoVan.DraneTo.Shared.Models;
 using RalnoVan.Infrastructure.Events;
 using RalnoVan.Infrastructure.Interfaces;
+using RalnoVan.WiFiAnalytics.Core.Events;
 
 using RalnoVan.WiFi.Core.Interfaces;
 using RalnoVan.WiFiScanner.Mac.Models;
@@ -90,6 +91,11 @@ namespace DraneTo.Tests
             Assert.False(disconnected.ItsIsConnectedFlag);
             Assert.Null(disconnected.ItsSsid);
             Assert.False(connectionService.ItsConnectedToWiFiFlag);
+
+            ((IDisposable)itsContainer.GetExportedValue<IScannerService>()).Dispose();
+            EditDeviceFile("\"lastConnected\"", "\"connected\"");
+            itsEventAggregator.GetEvent<WiFiConnectionQualityChangedEvent>().Publish(-48);
+            Assert.False(details.TryTake(out _, TimeSpan.FromSeconds(3)), "a disposed scanner scanned");
         }
 
         [Fact]
